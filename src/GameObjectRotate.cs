@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class GameObjectRotate : MonoBehaviour
+{	
+	private float currentAngle = 0;
+	public float rotateSpeed = 4; 
+	public Vector3 axis = new Vector3(0.0f, 0.0f, 0.0f);
+	
+	void Update () 
+	{
+		// This is the per-frame step, not an accumulated angle, so the 360 wrap below never
+		// affects rotation. A zero axis leaves the object unrotated.
+		currentAngle = rotateSpeed * Time.deltaTime;
+		transform.Rotate(axis, currentAngle);
+		currentAngle = currentAngle>360?0.0f:currentAngle;
+	}
+}
