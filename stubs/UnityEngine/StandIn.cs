@@ -1,0 +1,99 @@
+// The stand-in engine's own host controls (not Unity API): the player loop and what the device reports.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public static class StandIn
+	{
+		internal static readonly List<Coroutine> mCoroutines = new List<Coroutine>();
+		internal static readonly List<KeyValuePair<Object, float>> mPendingDestroys = new List<KeyValuePair<Object, float>>();
+		internal static readonly List<KeyValuePair<string, IDictionary<string, object>>> mAnalyticsEvents = new List<KeyValuePair<string, IDictionary<string, object>>>();
+		internal static readonly List<string> mAndroidCalls = new List<string>();
+		internal static readonly List<string> mLoadedLevels = new List<string>();
+		private static float mFixedTime;
+
+		// What was logged, the analytics events sent, the Android bridge calls made and the levels loaded.
+		public static IList<string> Log { get { return Debug.mLog; } }
+		public static IList<KeyValuePair<string, IDictionary<string, object>>> AnalyticsEvents { get { return mAnalyticsEvents; } }
+		public static IList<string> AndroidCalls { get { return mAndroidCalls; } }
+		public static IList<string> LoadedLevels { get { return mLoadedLevels; } }
+
+		// What the device reports.
+		public static string GraphicsDeviceName { set { SystemInfo.mGraphicsDeviceName = value; } }
+		public static RuntimePlatform Platform { set { Application.mPlatform = value; } }
+
+		// Runs one frame of the given length, in Unity's order.
+		public static void Frame(float seconds)
+		{
+			Time.mFrameCount++;
+			Time.mUnscaledDeltaTime = seconds;
+			Time.mUnscaledTime += seconds;
+			Time.mRealtime += seconds;
+			Time.mDeltaTime = seconds * Time.timeScale;
+			Time.mTime += Time.mDeltaTime;
+			Application.AdvanceLoads();
+			RunStarts();
+			mFixedTime += Time.mDeltaTime;
+			float frameDelta = Time.mDeltaTime;
+			Time.mDeltaTime = Time.fixedDeltaTime;
+			for (; mFixedTime >= Time.fixedDeltaTime; mFixedTime -= Time.fixedDeltaTime) Broadcast("FixedUpdate");
+			Time.mDeltaTime = frameDelta;
+			Broadcast("Update");
+			foreach (Coroutine co in mCoroutines.ToArray())
+				if (!co.mDone && co.Ready) co.Step();
+			Broadcast("LateUpdate");
+			Broadcast("OnGUI");
+			foreach (KeyValuePair<Object, float> pending in mPendingDestroys.ToArray())
+			{
+				if (pending.Value > Time.time) continue;
+				mPendingDestroys.Remove(pending);
+				Object.DestroyImmediate(pending.Key);
+			}
+		}
+
+		// Start runs once, before the first Update, for each enabled behaviour on an active object.
+		private static void RunStarts()
+		{
+			foreach (MonoBehaviour mb in Behaviours())
+				if (mb.ReadyToStart) mb.RunStart();
+		}
+
+		private static List<MonoBehaviour> Behaviours()
+		{
+			var list = new List<MonoBehaviour>();
+			foreach (GameObject go in GameObject.AllObjects())
+				foreach (Component c in go.mComponents)
+					if (c is MonoBehaviour mb) list.Add(mb);
+			return list;
+		}
+
+		private static void Broadcast(string message)
+		{
+			foreach (MonoBehaviour mb in Behaviours())
+				if (mb.mLifeLive && mb.mLifeStarted && !mb.mDestroyed) mb.CallMessage(message);
+		}
+
+		// Destroys every object and clears time, input, PlayerPrefs and what was recorded.
+		public static void Reset()
+		{
+			foreach (GameObject go in GameObject.AllObjects())
+				if (!go.mDestroyed && go.transform.parent == null) go.DestroyNow();
+			GameObject.ForgetAll();
+			mCoroutines.Clear();
+			mPendingDestroys.Clear();
+			mAnalyticsEvents.Clear();
+			mAndroidCalls.Clear();
+			mLoadedLevels.Clear();
+			Debug.mLog.Clear();
+			PlayerPrefs.DeleteAll();
+			Time.Reset();
+			mFixedTime = 0.0f;
+			Application.mLoads.Clear();
+			Application.mLoadedLevelName = "";
+			Application.mPlatform = RuntimePlatform.LinuxPlayer;
+			Application.mQuitRequested = false;
+			SystemInfo.mGraphicsDeviceName = "";
+			Random.InitState(0);
+		}
+	}
+}
