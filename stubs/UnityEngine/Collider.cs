@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Collider: a component that physics would send trigger and collision messages for.
+// Stand-in for the Unity engine's colliders: components that physics would send trigger and collision messages for.
 namespace UnityEngine
 {
 	public class Collider : Component
@@ -6,4 +6,12 @@ namespace UnityEngine
 		public bool enabled = true;
 		public bool isTrigger;
 	}
+
+	public class SphereCollider : Collider
+	{
+		public Vector3 center;
+		public float radius = 0.5f;
+	}
+
+	public class CharacterController : Collider { }
 }

@@ -43,11 +43,11 @@ namespace UnityEngine
 				if (!co.mDone && co.Ready) co.Step();
 			Broadcast("LateUpdate");
 			Broadcast("OnGUI");
-			foreach (KeyValuePair<Object, float> pending in mPendingDestroys.ToArray())
+			for (int i = mPendingDestroys.FindIndex(p => p.Value <= Time.time); i >= 0; i = mPendingDestroys.FindIndex(p => p.Value <= Time.time))
 			{
-				if (pending.Value > Time.time) continue;
-				mPendingDestroys.Remove(pending);
-				Object.DestroyImmediate(pending.Key);
+				Object target = mPendingDestroys[i].Key;
+				mPendingDestroys.RemoveAt(i);
+				Object.DestroyImmediate(target);
 			}
 		}
 

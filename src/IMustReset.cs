@@ -1,0 +1,7 @@
+/// <summary>
+/// Something that goes back to its starting state when asked.
+/// </summary>
+public interface IMustReset
+{
+	void Reset();
+}
