@@ -106,9 +106,7 @@ public class PathController : MonoBehaviour
             // Fourth-order Runge-Kutta on dt/ds = 1/|B'(t)|. It divides by zero wherever the
             // derivative vanishes.
             float deltaS = s / mSampleSize;
-            // The bound is inclusive, so there are mSampleSize+1 steps of s/mSampleSize and the
-            // sum reaches s·(1+1/mSampleSize), not s.
-            for (int i = 0; i <= mSampleSize; ++i)
+            for (int i = 0; i < mSampleSize; ++i)
             {
                 float deltaT1 = deltaS / EvaluateCurveDerivative(t).magnitude;
                 float deltaT2 = deltaS / EvaluateCurveDerivative(t + deltaT1 * 0.5f).magnitude;
@@ -200,9 +198,7 @@ public class PathController : MonoBehaviour
             // 10 apart give length 0.
             int iteration = (int)((mEndPosition - mStartPosition).magnitude * 0.1f);
             Vector3 point0 = mStartPosition;
-            // The chord stops at t=(n-1)/n, so the last segment is never added. For example, n=4
-            // sums t from 0 to 0.75.
-            for (int i = 0; i < iteration; ++i)
+            for (int i = 1; i <= iteration; ++i)
             {
                 float t = (float)i / iteration;
                 Vector3 point1 = EvaluateCurve(t);

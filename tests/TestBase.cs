@@ -18,6 +18,11 @@ public abstract class TestBase
 		for (int i = 0; i < count; ++i) StandIn.Frame(seconds);
 	}
 
+	protected static void Near(Vector3 expected, Vector3 actual, float tolerance = 0.01f)
+	{
+		Assert.True((expected - actual).magnitude < tolerance, "expected " + expected.ToString() + " but got (" + actual.x + ", " + actual.y + ", " + actual.z + ")");
+	}
+
 	protected static T Make<T>(string name, GameObject parent = null) where T : Component
 	{
 		var go = new GameObject(name);

@@ -5,6 +5,8 @@ public class UISprite : MonoBehaviour
 {
 	private float mFillAmount = 1.0f;
 
+	public int width = 100;
+
 	public float fillAmount
 	{
 		get { return mFillAmount; }

@@ -19,10 +19,8 @@ namespace UnityEngine
 		public static void LogWarning(object message) { Write("Warning: ", message); }
 		public static void LogError(object message) { Write("Error: ", message); }
 		public static void LogException(Exception e) { Write("Exception: ", e); }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
+		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0.0f) { }
+		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0.0f) { }
 		public static void Break() { Write("", "Debug.Break"); }
 		public static void DebugBreak() { Write("", "Debug.DebugBreak"); }
 	}

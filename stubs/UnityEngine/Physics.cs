@@ -32,11 +32,61 @@ namespace UnityEngine
 		public Collider collider;
 	}
 
+	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
 		public Vector3 angularVelocity;
 		public bool isKinematic;
+		public float mass = 1.0f;
+		private bool mSleeping;
+
+		public bool IsSleeping() { return mSleeping; }
+
+		public void Sleep() { mSleeping = true; }
+
+		// Changes velocity as the force would over one physics step; nothing moves by itself.
+		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+		{
+			mSleeping = false;
+			switch (mode)
+			{
+				case ForceMode.VelocityChange: velocity += force; break;
+				case ForceMode.Impulse: velocity += force / mass; break;
+				case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
+				default: velocity += force * Time.fixedDeltaTime / mass; break;
+			}
+		}
+
+		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier)
+		{
+			Vector3 from = explosionPosition - Vector3.up * upwardsModifier;
+			Vector3 dir = (transform.position - from).normalized;
+			float falloff = explosionRadius > 0.0f ? Mathf.Clamp01(1.0f - (transform.position - explosionPosition).magnitude / explosionRadius) : 1.0f;
+			AddForce(dir * explosionForce * falloff, ForceMode.Force);
+		}
+	}
+
+	public struct ContactPoint
+	{
+		public Vector3 point;
+		public Vector3 normal;
+	}
+
+	// What physics would pass with OnCollisionEnter; the stand-in's tests build it themselves.
+	public class Collision
+	{
+		public Collision(GameObject other, Vector3 contactPoint, Vector3 relativeVelocity)
+		{
+			gameObject = other;
+			contacts = new[] { new ContactPoint { point = contactPoint } };
+			this.relativeVelocity = relativeVelocity;
+		}
+
+		public GameObject gameObject { get; private set; }
+		public ContactPoint[] contacts { get; private set; }
+		public Vector3 relativeVelocity { get; private set; }
 	}
 
 	public static class Physics

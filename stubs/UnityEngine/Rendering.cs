@@ -13,7 +13,11 @@ namespace UnityEngine
 			foreach (KeyValuePair<string, object> p in source.mProperties) mProperties[p.Key] = p.Value;
 		}
 
+		public Material(Shader shader) { this.shader = shader; }
+
 		public Material() { }
+
+		public Shader shader;
 
 		private T Get<T>(string property)
 		{
@@ -53,4 +57,15 @@ namespace UnityEngine
 	}
 
 	public class MeshRenderer : Renderer { }
+
+	public class Shader : Object { }
+
+	public class RenderTexture : Texture
+	{
+		public RenderTexture(int width, int height, int depth)
+		{
+			this.width = width;
+			this.height = height;
+		}
+	}
 }

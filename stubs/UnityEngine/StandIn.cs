@@ -22,6 +22,20 @@ namespace UnityEngine
 		public static string GraphicsDeviceName { set { SystemInfo.mGraphicsDeviceName = value; } }
 		public static RuntimePlatform Platform { set { Application.mPlatform = value; } }
 
+		// Input as the device would give it; it holds until changed.
+		public static void SetKey(KeyCode key, bool held) { Hold(Input.KeyName(key), held); }
+		public static void SetButton(string name, bool held) { Hold(Input.ButtonName(name), held); }
+		public static void SetMouseButton(int button, bool held) { Hold("mouse:" + button, held); }
+		public static void SetAxis(string name, float value) { Input.mAxes[name] = value; }
+		public static Vector3 Acceleration { set { Input.mAcceleration = value; } }
+		public static IList<Touch> Touches { get { return Input.mTouches; } }
+
+		private static void Hold(string name, bool held)
+		{
+			if (held) Input.mHeld.Add(name);
+			else Input.mHeld.Remove(name);
+		}
+
 		// Runs one frame of the given length, in Unity's order.
 		public static void Frame(float seconds)
 		{
@@ -31,6 +45,7 @@ namespace UnityEngine
 			Time.mRealtime += seconds;
 			Time.mDeltaTime = seconds * Time.timeScale;
 			Time.mTime += Time.mDeltaTime;
+			Input.BeginFrame();
 			Application.AdvanceLoads();
 			RunStarts();
 			mFixedTime += Time.mDeltaTime;
@@ -87,6 +102,8 @@ namespace UnityEngine
 			Debug.mLog.Clear();
 			PlayerPrefs.DeleteAll();
 			Time.Reset();
+			Input.Reset();
+			AudioListener.volume = 1.0f;
 			mFixedTime = 0.0f;
 			Application.mLoads.Clear();
 			Application.mLoadedLevelName = "";

@@ -1,0 +1,39 @@
+// Small working replacement for NGUI's buttons: UIButtonColor's states and UIButton's enabled flag.
+// A disabled button shows the Disabled state and ignores presses.
+using UnityEngine;
+
+public class UIButtonColor : MonoBehaviour
+{
+	public enum State
+	{
+		Normal,
+		Hover,
+		Pressed,
+		Disabled,
+	}
+
+	private State mState = State.Normal;
+
+	public State state
+	{
+		get { return mState; }
+		set
+		{
+			if (mState != State.Disabled || value == State.Disabled) mState = value;
+		}
+	}
+
+	public virtual bool isEnabled
+	{
+		get { return mState != State.Disabled; }
+		set
+		{
+			if (value == isEnabled) return;
+			mState = value ? State.Normal : State.Disabled;
+		}
+	}
+}
+
+public class UIButton : UIButtonColor
+{
+}

@@ -1,0 +1,7 @@
+// Small working replacement for NGUI's UILabel: the text it shows.
+using UnityEngine;
+
+public class UILabel : MonoBehaviour
+{
+	public string text = "";
+}
