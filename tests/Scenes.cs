@@ -57,7 +57,7 @@ public static class Scenes
 		go.SetActive(false);
 		go.tag = tag;
 		go.AddComponent<Rigidbody>();
-		go.AddComponent<Collider>();
+		go.AddComponent<BoxCollider>();
 		go.AddComponent<AudioManager>().mClips = new[] { new AudioClip { name = PlaneController.BoostActivationSoundShortName }, new AudioClip { name = PlaneController.BoostActivationSoundLongName } };
 		go.AddComponent<EffectManager>().Effects = new[] { Effect("BoostCharge"), Effect("BoostFull"), Effect("BoostDischarge"), Effect("Explosion"), Effect("ExplosionSplash") };
 
@@ -86,6 +86,8 @@ public static class Scenes
 		go.AddComponent<PlaneSpeedBoostGaugeController>();
 		if (tag == "Player")
 			go.AddComponent<PlayerPlaneController>().mWrongWayUiGoLocation = new Helpers.TransformLocationInfo { TransformRootActiveName = "Hud", TransformToFindName = "WrongWay" };
+		else
+			go.AddComponent<AIPlaneController>();
 		return go;
 	}
 

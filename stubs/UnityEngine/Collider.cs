@@ -14,4 +14,10 @@ namespace UnityEngine
 	}
 
 	public class CharacterController : Collider { }
+
+	public class BoxCollider : Collider
+	{
+		public Vector3 center;
+		public Vector3 size = Vector3.one;
+	}
 }

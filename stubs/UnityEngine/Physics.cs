@@ -89,8 +89,45 @@ namespace UnityEngine
 		public Vector3 relativeVelocity { get; private set; }
 	}
 
+	public struct Ray
+	{
+		private Vector3 mDirection;
+
+		public Ray(Vector3 origin, Vector3 direction)
+		{
+			this.origin = origin;
+			mDirection = direction.normalized;
+		}
+
+		public Vector3 origin;
+
+		public Vector3 direction
+		{
+			get { return mDirection; }
+			set { mDirection = value.normalized; }
+		}
+	}
+
 	public static class Physics
 	{
+		public static bool Linecast(Vector3 start, Vector3 end) { return false; }
+
+		public static bool SphereCast(Ray ray, float radius, float maxDistance, int layerMask) { return false; }
+
+		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance, int layerMask)
+		{
+			hitInfo = new RaycastHit();
+			return false;
+		}
+
+		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
+		{
+			hitInfo = new RaycastHit();
+			return false;
+		}
+
+		public static bool CheckSphere(Vector3 position, float radius, int layerMask) { return false; }
+
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
 		{
 			hitInfo = new RaycastHit();

@@ -34,8 +34,9 @@ namespace Talvavan.BehaviorTree
 		/// </summary>
 		public override void Enter()
 		{
-			// base.Enter is not called here, so the child is not inserted and Status is not set
-			// until the delay has passed.
+			// base.Enter is not called here, so the child is not inserted until the delay has
+			// passed; the node runs meanwhile so the scheduler keeps updating it.
+			Status = eStatus.kRunning;
 			mTriggered = false;
 			mStartTime = Time.time;
 		}

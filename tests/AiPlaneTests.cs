@@ -1,0 +1,122 @@
+using UnityEngine;
+using Xunit;
+
+public class AiPlaneTests : TestBase
+{
+	private static AIPlaneController NpcOnPath(out PlaneController blocker)
+	{
+		Scenes.MainCamera();
+		Scenes.StraightPath(0, 1000, 2000);
+		Scenes.PlaneManager();
+		GameObject other = Scenes.Plane("Aircraft01", "Player");
+		other.transform.position = new Vector3(500, 10, 0);
+		other.SetActive(true);
+		blocker = other.GetComponent<PlaneController>();
+		blocker.enabled = false;
+		GameObject npc = Scenes.Plane("Aircraft01AI", "Npc");
+		npc.transform.position = new Vector3(0, 10, 20);
+		npc.SetActive(true);
+		return npc.GetComponent<AIPlaneController>();
+	}
+
+	[Fact]
+	public void NpcFollowsThePathKeepsItsDistanceAndStopsSteeringWhenCrashed()
+	{
+		PlaneController blocker;
+		AIPlaneController ai = NpcOnPath(out blocker);
+		PlaneController plane = ai.GetComponent<PlaneController>();
+		Frames(30);
+		float travelled = ai.PathNavigator.DistanceTraveled;
+		Assert.True(travelled > 25.0f);
+		Assert.True(plane.CurrentSpeed > 5.0f);
+		Assert.True(Mathf.Abs(plane.transform.position.x) < 1.0f);
+		Frames(10);
+		Assert.True(ai.PathNavigator.DistanceTraveled > travelled);
+		Assert.Equal(1, ai.Perception.Knowledge.ObservableCount);
+
+		blocker.transform.position = plane.transform.position + plane.transform.forward * 10.0f;
+		Frames(5);
+		Assert.False(ai.Perception.IsSafeDistanceFromObservables());
+		Assert.NotEqual(Vector3.zero, ai.PathNavigator.Offset);
+		blocker.transform.position = new Vector3(500, 10, 0);
+		Frames(5);
+		Assert.True(ai.Perception.IsSafeDistanceFromObservables());
+		Assert.Equal(Vector3.zero, ai.PathNavigator.Offset);
+
+		float speed = plane.CurrentSpeed;
+		ai.SendMessage("CrashedMessage");
+		Frames(10);
+		Assert.True(plane.CurrentSpeed < speed - 0.5f);
+		Frames(10);
+		Assert.True(ai.Perception.HasCrashed());
+
+		ai.SendMessage("ResetMessage");
+		Assert.False(ai.Perception.HasCrashed());
+		speed = plane.CurrentSpeed;
+		Frames(10);
+		Assert.True(plane.CurrentSpeed > speed + 0.5f);
+		Assert.DoesNotContain(StandIn.Log, line => line.StartsWith("Exception"));
+	}
+
+	[Fact]
+	public void NpcUsesAFullGaugeAndDisablingItHoldsThePlane()
+	{
+		PlaneController blocker;
+		AIPlaneController ai = NpcOnPath(out blocker);
+		PlaneController plane = ai.GetComponent<PlaneController>();
+		Frames(5);
+		PickableController pickup = Make<PickableController>("GaugePickup");
+		pickup.mType = PickableController.eType.kSpeedGaugePickUp;
+		for (int i = 0; i < 3; ++i)
+			pickup.SendMessage("OnTriggerEnter", ai.GetComponent<Collider>());
+		for (int i = 0; i < 100 && !plane.IsSpeedBoostActive; ++i)
+			StandIn.Frame(FrameSeconds);
+		Assert.True(plane.IsSpeedBoostActive);
+
+		ai.enabled = false;
+		Assert.False(plane.enabled);
+		Assert.False(ai.BehaviorTreeController.enabled);
+		ai.enabled = true;
+		Assert.True(plane.enabled);
+	}
+
+	[Fact]
+	public void ActorRecordsBecomeNamedTaggedPlayerAndNpcPlanes()
+	{
+		Scenes.MainCamera();
+		Scenes.StraightPath(0, 300, 600);
+		PlaneManager manager = Scenes.PlaneManager();
+		var prefabs = new GameObject("Prefabs");
+		prefabs.SetActive(false);
+		GameObject prefab = Scenes.Plane("PlanePrefab", "Player");
+		prefab.AddComponent<AIPlaneController>();
+		prefab.transform.parent = prefabs.transform;
+		prefab.SetActive(true);
+
+		var spawner = new GameObject("Actors");
+		spawner.SetActive(false);
+		ActorInstantiator actors = spawner.AddComponent<ActorInstantiator>();
+		actors.mActorsToInstantiate = new[]
+		{
+			new ActorInstantiator.ActorRecord { mType = ActorInstantiator.ActorRecord.eType.Npc, mActorPrefab = prefab },
+			new ActorInstantiator.ActorRecord { mType = ActorInstantiator.ActorRecord.eType.Player, mActorPrefab = prefab },
+			new ActorInstantiator.ActorRecord { mType = ActorInstantiator.ActorRecord.eType.Npc, mActorPrefab = prefab },
+		};
+		spawner.SetActive(true);
+
+		Assert.Equal(3, spawner.transform.childCount);
+		Transform npc = spawner.transform.GetChild(0), player = spawner.transform.GetChild(1);
+		Assert.Equal("Aircraft01AI", npc.name);
+		Assert.Equal("Npc", npc.tag);
+		Assert.True(npc.GetComponent<AIPlaneController>().enabled);
+		Assert.False(npc.GetComponent<PlayerPlaneController>().enabled);
+		Assert.Equal("Aircraft01", player.name);
+		Assert.Equal("Player", player.tag);
+		Assert.True(player.GetComponent<PlayerPlaneController>().enabled);
+		Assert.False(player.GetComponent<AIPlaneController>().enabled);
+		Assert.Equal("Aircraft02AI", spawner.transform.GetChild(2).name);
+		Assert.Equal(new Vector3(0, 200, 0), player.position);
+		Assert.Equal(3, manager.PlaneCount);
+		Assert.Same(player.GetComponent<PlaneController>(), manager.Player);
+	}
+}
