@@ -41,6 +41,8 @@ public abstract class AIController : MonoBehaviour
 	{
 		mPerception = GetComponent<PerceptionController>();
 		mBehaviorTreeController = GetComponent<BehaviorTreeController>();
+		// The tree runs only while this controller is enabled.
+		mBehaviorTreeController.enabled = enabled;
 		CreateBehaviorTree();
 	}
 

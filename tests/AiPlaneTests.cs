@@ -89,7 +89,6 @@ public class AiPlaneTests : TestBase
 		var prefabs = new GameObject("Prefabs");
 		prefabs.SetActive(false);
 		GameObject prefab = Scenes.Plane("PlanePrefab", "Player");
-		prefab.AddComponent<AIPlaneController>();
 		prefab.transform.parent = prefabs.transform;
 		prefab.SetActive(true);
 

@@ -59,7 +59,7 @@ public static class Scenes
 		go.AddComponent<Rigidbody>();
 		go.AddComponent<BoxCollider>();
 		go.AddComponent<AudioManager>().mClips = new[] { new AudioClip { name = PlaneController.BoostActivationSoundShortName }, new AudioClip { name = PlaneController.BoostActivationSoundLongName } };
-		go.AddComponent<EffectManager>().Effects = new[] { Effect("BoostCharge"), Effect("BoostFull"), Effect("BoostDischarge"), Effect("Explosion"), Effect("ExplosionSplash") };
+		go.AddComponent<EffectManager>().Effects = new[] { Effect("BoostCharge"), Effect("BoostFull"), Effect("BoostDischarge"), Effect("Explosion"), Effect("ExplosionSplash"), Effect("FireWorks") };
 
 		PlaneController plane = go.AddComponent<PlaneController>();
 		plane.mFlapControllers = new PlaneController.FlapController[0];
@@ -84,10 +84,10 @@ public static class Scenes
 
 		go.AddComponent<PathNavigator>();
 		go.AddComponent<PlaneSpeedBoostGaugeController>();
-		if (tag == "Player")
-			go.AddComponent<PlayerPlaneController>().mWrongWayUiGoLocation = new Helpers.TransformLocationInfo { TransformRootActiveName = "Hud", TransformToFindName = "WrongWay" };
-		else
-			go.AddComponent<AIPlaneController>();
+		go.AddComponent<PlayerPlaneController>().mWrongWayUiGoLocation = new Helpers.TransformLocationInfo { TransformRootActiveName = "Hud", TransformToFindName = "WrongWay" };
+		go.AddComponent<AIPlaneController>();
+		go.GetComponent<PlayerPlaneController>().enabled = tag == "Player";
+		go.GetComponent<AIPlaneController>().enabled = tag != "Player";
 		return go;
 	}
 

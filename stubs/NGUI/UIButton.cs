@@ -1,5 +1,6 @@
 // Small working replacement for NGUI's buttons: UIButtonColor's states and UIButton's enabled flag.
 // A disabled button shows the Disabled state and ignores presses.
+using System.Collections.Generic;
 using UnityEngine;
 
 public class UIButtonColor : MonoBehaviour
@@ -34,6 +35,18 @@ public class UIButtonColor : MonoBehaviour
 	}
 }
 
+// A click (the OnClick message NGUI's camera sends) runs onClick with UIButton.current set.
 public class UIButton : UIButtonColor
 {
+	public static UIButton current;
+
+	public List<EventDelegate> onClick = new List<EventDelegate>();
+
+	void OnClick()
+	{
+		if (!isEnabled) return;
+		current = this;
+		EventDelegate.Execute(onClick);
+		current = null;
+	}
 }

@@ -10,6 +10,8 @@ namespace UnityEngine
 		internal static readonly List<KeyValuePair<string, IDictionary<string, object>>> mAnalyticsEvents = new List<KeyValuePair<string, IDictionary<string, object>>>();
 		internal static readonly List<string> mAndroidCalls = new List<string>();
 		internal static readonly List<string> mLoadedLevels = new List<string>();
+		internal static readonly List<string> mSocialCalls = new List<string>();
+		internal static bool mSignInSucceeds;
 		private static float mFixedTime;
 
 		// What was logged, the analytics events sent, the Android bridge calls made and the levels loaded.
@@ -17,6 +19,10 @@ namespace UnityEngine
 		public static IList<KeyValuePair<string, IDictionary<string, object>>> AnalyticsEvents { get { return mAnalyticsEvents; } }
 		public static IList<string> AndroidCalls { get { return mAndroidCalls; } }
 		public static IList<string> LoadedLevels { get { return mLoadedLevels; } }
+		public static IList<string> SocialCalls { get { return mSocialCalls; } }
+
+		// Sign-in stays refused unless a test's own call lets it succeed.
+		public static bool SignInSucceeds { set { mSignInSucceeds = value; } }
 
 		// What the device reports.
 		public static string GraphicsDeviceName { set { SystemInfo.mGraphicsDeviceName = value; } }
@@ -99,6 +105,9 @@ namespace UnityEngine
 			mAnalyticsEvents.Clear();
 			mAndroidCalls.Clear();
 			mLoadedLevels.Clear();
+			mSocialCalls.Clear();
+			mSignInSucceeds = false;
+			Social.Reset();
 			Debug.mLog.Clear();
 			PlayerPrefs.DeleteAll();
 			Time.Reset();
