@@ -36,6 +36,9 @@ namespace UnityEngine
 		public static Vector3 Acceleration { set { Input.mAcceleration = value; } }
 		public static IList<Touch> Touches { get { return Input.mTouches; } }
 
+		// The next GUI.Button drawn with this label (or texture name) reports a press.
+		public static void PressGuiButton(string label) { GUI.mPressed = label; }
+
 		private static void Hold(string name, bool held)
 		{
 			if (held) Input.mHeld.Add(name);
@@ -112,6 +115,7 @@ namespace UnityEngine
 			PlayerPrefs.DeleteAll();
 			Time.Reset();
 			Input.Reset();
+			GUI.mPressed = null;
 			AudioListener.volume = 1.0f;
 			mFixedTime = 0.0f;
 			Application.mLoads.Clear();
