@@ -4,6 +4,10 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float fieldOfView = 60.0f;
+		public RenderTexture targetTexture;
+
+		// Renders nothing.
+		public void Render() { }
 
 		// A perspective projection onto the screen, in pixels; z is the depth along the view.
 		public Vector3 WorldToScreenPoint(Vector3 position)
@@ -37,6 +41,8 @@ namespace UnityEngine
 		public static void DrawWireSphere(Vector3 center, float radius) { }
 
 		public static void DrawLine(Vector3 from, Vector3 to) { }
+
+		public static void DrawWireCube(Vector3 center, Vector3 size) { }
 	}
 
 	public struct Bounds

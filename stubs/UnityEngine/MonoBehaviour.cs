@@ -21,7 +21,7 @@ namespace UnityEngine
 			for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 			{
 				found = Array.FindAll(t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly),
-					m => m.Name == name && m.GetParameters().Length <= 1 && !m.IsGenericMethodDefinition);
+					m => m.Name == name && !m.IsGenericMethodDefinition);
 				if (found.Length > 0) break;
 			}
 			sMessages[key] = found;
@@ -55,6 +55,24 @@ namespace UnityEngine
 				Debug.LogException(e.InnerException);
 			}
 			return true;
+		}
+
+		// Calls a message that takes two arguments (OnRenderImage).
+		internal void CallMessageWithTwo(string name, object first, object second)
+		{
+			foreach (MethodInfo m in FindMessage(GetType(), name))
+			{
+				if (m.GetParameters().Length != 2) continue;
+				try
+				{
+					m.Invoke(this, new[] { first, second });
+				}
+				catch (TargetInvocationException e)
+				{
+					Debug.LogException(e.InnerException);
+				}
+				return;
+			}
 		}
 
 		private bool LogBadArgument(string name)

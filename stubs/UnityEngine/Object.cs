@@ -58,13 +58,14 @@ namespace UnityEngine
 			if (go) go.transform.root.gameObject.mDontDestroyOnLoad = true;
 		}
 
-		public static T FindObjectOfType<T>() where T : Object
+		public static T[] FindObjectsOfType<T>() where T : Object
 		{
+			var found = new List<T>();
 			foreach (GameObject go in GameObject.AllObjects())
 				if (go.activeInHierarchy)
 					foreach (Component c in go.mComponents)
-						if (c is T t && Alive(c)) return t;
-			return null;
+						if (c is T t && Alive(c)) found.Add(t);
+			return found.ToArray();
 		}
 
 		public static Object Instantiate(Object original) { return Clone(original, null, null); }

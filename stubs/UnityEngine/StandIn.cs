@@ -55,6 +55,7 @@ namespace UnityEngine
 			Time.mDeltaTime = seconds * Time.timeScale;
 			Time.mTime += Time.mDeltaTime;
 			Input.BeginFrame();
+			Graphics.mDrawnMeshes.Clear();
 			Application.AdvanceLoads();
 			RunStarts();
 			mFixedTime += Time.mDeltaTime;
@@ -66,6 +67,7 @@ namespace UnityEngine
 			foreach (Coroutine co in mCoroutines.ToArray())
 				if (!co.mDone && co.Ready) co.Step();
 			Broadcast("LateUpdate");
+			Render();
 			Broadcast("OnGUI");
 			for (int i = mPendingDestroys.FindIndex(p => p.Value <= Time.time); i >= 0; i = mPendingDestroys.FindIndex(p => p.Value <= Time.time))
 			{
@@ -94,7 +96,31 @@ namespace UnityEngine
 		private static void Broadcast(string message)
 		{
 			foreach (MonoBehaviour mb in Behaviours())
-				if (mb.mLifeLive && mb.mLifeStarted && !mb.mDestroyed) mb.CallMessage(message);
+				if (Running(mb)) mb.CallMessage(message);
+		}
+
+		private static bool Running(MonoBehaviour mb) { return mb.mLifeLive && mb.mLifeStarted && !mb.mDestroyed; }
+
+		// The render messages (meshes drawn this frame were queued since the frame began): objects with a
+		// renderer are told before rendering, every behaviour after it,
+		// and behaviours on enabled cameras get the post-render and image-effect calls. Nothing is drawn.
+		private static void Render()
+		{
+			List<MonoBehaviour> behaviours = Behaviours();
+			foreach (MonoBehaviour mb in behaviours)
+			{
+				Renderer renderer = mb.GetComponent<Renderer>();
+				if (renderer != null && renderer.enabled && Running(mb)) mb.CallMessage("OnWillRenderObject");
+			}
+			foreach (MonoBehaviour mb in behaviours)
+				if (Running(mb)) mb.CallMessage("OnRenderObject");
+			foreach (MonoBehaviour mb in behaviours)
+			{
+				Camera camera = mb.GetComponent<Camera>();
+				if (camera == null || !camera.enabled || !Running(mb)) continue;
+				mb.CallMessage("OnPostRender");
+				mb.CallMessageWithTwo("OnRenderImage", new RenderTexture(Screen.width, Screen.height, 24), new RenderTexture(Screen.width, Screen.height, 24));
+			}
 		}
 
 		// Destroys every object and clears time, input, PlayerPrefs and what was recorded.
