@@ -96,7 +96,7 @@ public class CinemaTests : TestBase
 		Near(new Vector3(10, 0, 0), mover.transform.position);
 		Assert.Equal(2.0f, mover.transform.localScale.x, 3);
 		Assert.False(speaker.isPlaying);
-		Transform balloon = target.transform.Find("SpawnedBalloon");
+		Transform balloon = Helpers.FindTransform("SpawnedBalloon", target.transform);
 		Near(new Vector3(10, 2, 0), balloon.position);
 		Near(new Vector3(10, 2, -5), follower.transform.position);
 		Near(Vector3.forward, follower.transform.forward);

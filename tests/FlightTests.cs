@@ -46,7 +46,7 @@ public class FlightTests : TestBase
 	public void WrongWaySignShowsWhenFacingBackAlongThePath()
 	{
 		PlaneController plane = Scenes.PlayerOnPath();
-		GameObject sign = GameObject.Find("Hud").transform.Find("WrongWay").gameObject;
+		GameObject sign = Helpers.FindTransform("WrongWay", GameObject.Find("Hud").transform).gameObject;
 		Frames(2);
 		Assert.False(sign.activeSelf);
 		plane.transform.rotation = Quaternion.Euler(0, 180, 0);
@@ -167,7 +167,7 @@ public class FlightTests : TestBase
 		gauge.Trigger();
 		Frames(1);
 		Assert.Equal(PlaneController.BoostActivationSoundShortName, plane.GetComponent<AudioSource>().clip.name);
-		Frames(Mathf.FloorToInt(2.0f * charge * charge / FrameSeconds) - 1);
+		Frames((int)Mathf.Floor(2.0f * charge * charge / FrameSeconds) - 1);
 		Assert.True(plane.IsSpeedBoostActive);
 		Frames(2);
 		Assert.False(plane.IsSpeedBoostActive);
@@ -206,12 +206,12 @@ public class FlightTests : TestBase
 		other.SetActive(true);
 		PlaneCollisionController collisions = plane.GetComponent<PlaneCollisionController>();
 		collisions.SendMessage("OnCollisionEnter", new Collision(other, plane.transform.position, Vector3.zero));
-		Assert.True(plane.transform.Find("BodyDamaged1").gameObject.activeSelf);
+		Assert.True(Helpers.FindTransform("BodyDamaged1", plane.transform).gameObject.activeSelf);
 		PickableController repair = Make<PickableController>("Repair");
 		repair.mType = PickableController.eType.kRepairPickUp;
 		repair.SendMessage("OnTriggerEnter", player);
-		Assert.True(plane.transform.Find("Body").gameObject.activeSelf);
-		Assert.False(plane.transform.Find("BodyDamaged1").gameObject.activeSelf);
+		Assert.True(Helpers.FindTransform("Body", plane.transform).gameObject.activeSelf);
+		Assert.False(Helpers.FindTransform("BodyDamaged1", plane.transform).gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -232,20 +232,20 @@ public class FlightTests : TestBase
 		// Two planes flying alongside only brush past each other.
 		other.transform.rotation = plane.transform.rotation;
 		collisions.SendMessage("OnCollisionEnter", headOn);
-		Assert.True(plane.transform.Find("Body").gameObject.activeSelf);
+		Assert.True(Helpers.FindTransform("Body", plane.transform).gameObject.activeSelf);
 		other.transform.rotation = Quaternion.Euler(0, 180, 0);
 
 		collisions.SendMessage("OnCollisionEnter", headOn);
-		Assert.True(plane.transform.Find("BodyDamaged1").gameObject.activeSelf);
+		Assert.True(Helpers.FindTransform("BodyDamaged1", plane.transform).gameObject.activeSelf);
 		Assert.True(plane.GetComponent<Rigidbody>().velocity.z > 0.0f);
 		collisions.SendMessage("OnCollisionEnter", headOn);
-		Assert.True(plane.transform.Find("BodyDamaged2").gameObject.activeSelf);
+		Assert.True(Helpers.FindTransform("BodyDamaged2", plane.transform).gameObject.activeSelf);
 		Assert.False(plane.Crashed);
 
 		collisions.SendMessage("OnCollisionEnter", headOn);
 		Assert.True(plane.Crashed);
 		Assert.Equal(0.0f, plane.CurrentSpeed);
-		Assert.True(plane.transform.Find("BodyDestroyed").gameObject.activeSelf);
+		Assert.True(Helpers.FindTransform("BodyDestroyed", plane.transform).gameObject.activeSelf);
 		Assert.False(plane.mEffectsGo.activeSelf);
 		Assert.False(plane.GetComponent<Collider>().enabled);
 		Assert.False(plane.EffectManager.GetEffectGo("Explosion").GetComponent<ParticleSystem>().isStopped);
@@ -259,7 +259,7 @@ public class FlightTests : TestBase
 		Assert.Equal(0.0f, plane.CurrentSpeed);
 		Frames(28);
 		Assert.False(plane.Crashed);
-		Assert.True(plane.transform.Find("Body").gameObject.activeSelf);
+		Assert.True(Helpers.FindTransform("Body", plane.transform).gameObject.activeSelf);
 		Assert.True(plane.GetComponent<Collider>().enabled);
 		Assert.Equal(CameraFollow.eMode.Normal, follow.Mode);
 		Assert.Same(plane.transform, follow.FollowTarget);

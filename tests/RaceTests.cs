@@ -26,7 +26,7 @@ public class RaceTests : TestBase
 	}
 
 	// The in-race UI as the track scene holds it: the HUD and the (hidden) post-race leaderboard.
-	public static GameObject InRaceUi()
+	internal static GameObject InRaceUi()
 	{
 		var ui = new GameObject("InRaceUi");
 		ui.tag = "InRaceUi";
@@ -51,9 +51,9 @@ public class RaceTests : TestBase
 			Scenes.Child(inputGo, "GaugeCharge");
 			Scenes.Child(inputGo, "GaugeFull");
 		}
-		hud.mTouchGo = hudGo.transform.Find("Touch").gameObject;
-		hud.mGamepadGo = hudGo.transform.Find("Gamepad").gameObject;
-		hud.mAccelerometerGo = hudGo.transform.Find("Accelerometer").gameObject;
+		hud.mTouchGo = Helpers.FindTransform("Touch", hudGo.transform).gameObject;
+		hud.mGamepadGo = Helpers.FindTransform("Gamepad", hudGo.transform).gameObject;
+		hud.mAccelerometerGo = Helpers.FindTransform("Accelerometer", hudGo.transform).gameObject;
 		hudGo.SetActive(true);
 
 		GameObject boardGo = Scenes.Child(ui, "Leaderboard");
@@ -74,12 +74,12 @@ public class RaceTests : TestBase
 		return ui;
 	}
 
-	public static string Text(GameObject ui, string name)
+	internal static string Text(GameObject ui, string name)
 	{
 		return ui.GetComponentsInChildren<UILabel>(true).First(l => l.name == name).text;
 	}
 
-	public static LapManager Laps(out LapCheckPoint first, out LapCheckPoint second)
+	internal static LapManager Laps(out LapCheckPoint first, out LapCheckPoint second)
 	{
 		LapManager laps = Make<LapManager>("StartLine");
 		laps.mAudioManager = Sounds("LapSounds", "LapFinish3", "RaceFinish1");
@@ -93,7 +93,7 @@ public class RaceTests : TestBase
 		return laps;
 	}
 
-	public static void Lap(LapManager laps, LapCheckPoint first, LapCheckPoint second, Collider plane, int frames)
+	internal static void Lap(LapManager laps, LapCheckPoint first, LapCheckPoint second, Collider plane, int frames)
 	{
 		first.SendMessage("OnTriggerEnter", plane);
 		second.SendMessage("OnTriggerEnter", plane);
@@ -146,8 +146,8 @@ public class RaceTests : TestBase
 		Lap(laps, first, second, playerCollider, 20);
 		Assert.Equal("2", hud.mUiCurrentLap.text);
 		Assert.True(hud.mTouchGo.activeSelf && !hud.mGamepadGo.activeSelf);
-		Assert.Equal(player.GetComponent<PlaneSpeedBoostGaugeController>().Meter, hud.mTouchGo.transform.Find("Gauge").GetComponent<UISprite>().fillAmount);
-		Assert.True(hud.mTouchGo.transform.Find("Gauge").GetComponent<UISprite>().fillAmount > 0.3f);
+		Assert.Equal(player.GetComponent<PlaneSpeedBoostGaugeController>().Meter, Helpers.FindTransform("Gauge", hud.mTouchGo.transform).GetComponent<UISprite>().fillAmount);
+		Assert.True(Helpers.FindTransform("Gauge", hud.mTouchGo.transform).GetComponent<UISprite>().fillAmount > 0.3f);
 		Assert.True(laps.mRaceLapMarkerGo.activeSelf);
 		Assert.Empty(finalLap);
 		Lap(laps, first, second, playerCollider, 15);
@@ -168,7 +168,7 @@ public class RaceTests : TestBase
 		Assert.False(BackgroundMusicController.Instance.GetComponent<AudioSource>().isPlaying);
 		Assert.Equal("SuccessMusic", race.mAudioManager.GetComponent<AudioSource>().clip.name);
 		Assert.False(player.EffectManager.GetEffectGo("FireWorks").GetComponent<ParticleSystem>().isStopped);
-		Assert.True(ui.transform.Find("Leaderboard").gameObject.activeSelf);
+		Assert.True(Helpers.FindTransform("Leaderboard", ui.transform).gameObject.activeSelf);
 		Assert.Equal("1", Text(ui, "ResultPosition"));
 		Assert.Equal("00:01:50", Text(ui, "ResultLap"));
 		Assert.Equal("00:06:20", Text(ui, "ResultTotal"));

@@ -6,7 +6,7 @@ public class RecordsTests : TestBase
 {
 	private static LeaderboardPostRace Board(GameObject ui)
 	{
-		GameObject boardGo = ui.transform.Find("Leaderboard").gameObject;
+		GameObject boardGo = Helpers.FindTransform("Leaderboard", ui.transform).gameObject;
 		boardGo.SetActive(true);
 		return boardGo.GetComponent<LeaderboardPostRace>();
 	}
@@ -22,7 +22,7 @@ public class RecordsTests : TestBase
 		GameObject ui = RaceTests.InRaceUi();
 		LeaderboardPostRace board = Board(ui);
 		Assert.Equal(" ", RaceTests.Text(ui, "Time0"));
-		Assert.False(ui.transform.Find("Leaderboard/RankOutRow").gameObject.activeSelf);
+		Assert.False(Helpers.FindTransform("RankOutRow", ui.transform).gameObject.activeSelf);
 
 		Run(board.SetResults(2, 30.5f, 95.25f));
 		Assert.Equal("2", RaceTests.Text(ui, "ResultPosition"));
@@ -68,7 +68,7 @@ public class RecordsTests : TestBase
 		GameObject row = Scenes.Child(menu, "Row");
 		foreach (string name in new[] { "Rank", "Name", "Time", "Name1", "Time1" })
 			Scenes.Child(row, name).AddComponent<UILabel>();
-		PlayerPrefs.SetString("Track01" + Leaderboard.Identifiers.EntryName + 0, "Ace");
+		PlayerPrefs.mValues["Track01" + Leaderboard.Identifiers.EntryName + 0] = "Ace";
 		PlayerPrefs.SetFloat("Track01" + Leaderboard.Identifiers.EntryTime + 0, 75.5f);
 		var boardGo = new GameObject("Board");
 		boardGo.SetActive(false);
@@ -168,7 +168,7 @@ public class RecordsTests : TestBase
 		settings.mMusicVolume.value = 0.2f;
 		Assert.Equal(0.2f, musicSource.volume);
 		Assert.Equal(0.2f, options.MusicVolume);
-		Assert.False(PlayerPrefs.HasKey("InputMode"));
+		Assert.False(PlayerPrefs.mValues.ContainsKey("InputMode"));
 
 		settings.mBackButton.SendMessage("OnClick");
 		Object.DestroyImmediate(options.gameObject);

@@ -9,7 +9,7 @@ public class RenderingTests : TestBase
 		return new Mesh
 		{
 			vertices = new[] { new Vector3(-0.5f, -0.5f, 0), new Vector3(0.5f, -0.5f, 0), new Vector3(-0.5f, 0.5f, 0), new Vector3(0.5f, 0.5f, 0) },
-			uv2 = new[] { Vector2.zero, new Vector2(1, 0), new Vector2(0, 1), Vector2.one },
+			uv2 = new[] { Vector2.zero, new Vector2(1, 0), new Vector2(0, 1), new Vector2(1, 1) },
 		};
 	}
 

@@ -56,14 +56,14 @@ public class SpringPanel : MonoBehaviour
 // Moves the panel above it so the given child sits at the panel's centre.
 public class UICenterOnChild : MonoBehaviour
 {
-	public float springStrength = 8.0f;
+	private const float kSpringStrength = 8.0f;
 
 	public void CenterOn(Transform target)
 	{
 		UIPanel panel = NGUITools.FindInParents<UIPanel>(gameObject);
 		if (panel == null || target == null) return;
 		Vector3 offset = panel.cachedTransform.InverseTransformPoint(target.position);
-		SpringPanel.Begin(panel.cachedGameObject, panel.cachedTransform.localPosition - offset, springStrength);
+		SpringPanel.Begin(panel.cachedGameObject, panel.cachedTransform.localPosition - offset, kSpringStrength);
 	}
 }
 

@@ -8,8 +8,6 @@ public abstract class UITweener : MonoBehaviour
 	private float mFactor;
 	private float mDelayLeft;
 
-	public float tweenFactor { get { return mFactor; } }
-
 	public void ResetToBeginning()
 	{
 		mFactor = 0.0f;

@@ -25,19 +25,12 @@ namespace UnityEngine
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return mGameObject.GetComponentsInChildren<T>(includeInactive); }
 
-		public T GetComponentInParent<T>() { return mGameObject.GetComponentInParent<T>(); }
-
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			mGameObject.SendMessage(methodName, value, options);
 		}
 
 		public void SendMessage(string methodName, SendMessageOptions options) { mGameObject.SendMessage(methodName, null, options); }
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			mGameObject.BroadcastMessage(methodName, value, options);
-		}
 
 		internal virtual void OnObjectActivated() { }
 
@@ -68,8 +61,6 @@ namespace UnityEngine
 				if (mGameObject != null) UpdateLive();
 			}
 		}
-
-		public bool isActiveAndEnabled { get { return mEnabled && mGameObject.activeInHierarchy; } }
 
 		internal virtual void UpdateLive() { }
 	}

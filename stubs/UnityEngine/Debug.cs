@@ -18,7 +18,7 @@ namespace UnityEngine
 		public static void Log(object message) { Write("", message); }
 		public static void LogWarning(object message) { Write("Warning: ", message); }
 		public static void LogError(object message) { Write("Error: ", message); }
-		public static void LogException(Exception e) { Write("Exception: ", e); }
+		internal static void LogException(Exception e) { Write("Exception: ", e); }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0.0f) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0.0f) { }
 		public static void Break() { Write("", "Debug.Break"); }

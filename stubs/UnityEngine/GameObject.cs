@@ -117,7 +117,7 @@ namespace UnityEngine
 			foreach (Transform child in mTransform.Children()) child.gameObject.CollectInChildren(list, includeInactive);
 		}
 
-		public T GetComponentInParent<T>()
+		internal T GetComponentInParent<T>()
 		{
 			for (Transform t = mTransform; t != null; t = t.parent)
 			{
@@ -138,12 +138,6 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			foreach (Transform t in GetComponentsInChildren<Transform>(true))
-				t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-		}
-
 		public static GameObject Find(string name)
 		{
 			foreach (GameObject go in sAll)
@@ -156,8 +150,6 @@ namespace UnityEngine
 			GameObject[] all = FindGameObjectsWithTag(tag);
 			return all.Length > 0 ? all[0] : null;
 		}
-
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{

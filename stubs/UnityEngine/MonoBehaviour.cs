@@ -168,13 +168,11 @@ namespace UnityEngine
 			if (routine != null && routine.mOwner == this) routine.Finish();
 		}
 
-		public void StopAllCoroutines()
+		internal void StopAllCoroutines()
 		{
 			foreach (Coroutine co in StandIn.mCoroutines.ToArray())
 				if (co.mOwner == this) co.Finish();
 		}
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class YieldInstruction { }
@@ -252,7 +250,7 @@ namespace UnityEngine
 	{
 		internal float mProgress;
 
-		public bool isDone { get { return mProgress >= 1.0f; } }
+		internal bool isDone { get { return mProgress >= 1.0f; } }
 
 		public float progress { get { return mProgress; } }
 	}

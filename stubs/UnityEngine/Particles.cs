@@ -9,7 +9,7 @@ namespace UnityEngine
 		public float startDelay;
 		public bool loop = true;
 		public bool enableEmission = true;
-		public bool playOnAwake = true;
+		private bool playOnAwake = true;
 		private bool mPlaying;
 
 		// Plays on activation, as a system set to play on awake does.

@@ -39,10 +39,7 @@ namespace UnityEngine
 		public Vector3 velocity;
 		public Vector3 angularVelocity;
 		public bool isKinematic;
-		public float mass = 1.0f;
-		private bool mSleeping;
-
-		public bool IsSleeping() { return mSleeping; }
+		internal bool mSleeping;
 
 		public void Sleep() { mSleeping = true; }
 
@@ -53,9 +50,9 @@ namespace UnityEngine
 			switch (mode)
 			{
 				case ForceMode.VelocityChange: velocity += force; break;
-				case ForceMode.Impulse: velocity += force / mass; break;
+				case ForceMode.Impulse: velocity += force; break;
 				case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
-				default: velocity += force * Time.fixedDeltaTime / mass; break;
+				default: velocity += force * Time.fixedDeltaTime; break;
 			}
 		}
 

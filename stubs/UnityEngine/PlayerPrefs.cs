@@ -18,10 +18,7 @@ namespace UnityEngine
 		public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
 		public static void SetInt(string key, int value) { mValues[key] = value; }
 		public static void SetFloat(string key, float value) { mValues[key] = value; }
-		public static void SetString(string key, string value) { mValues[key] = value; }
-		public static bool HasKey(string key) { return mValues.ContainsKey(key); }
-		public static void DeleteKey(string key) { mValues.Remove(key); }
-		public static void DeleteAll() { mValues.Clear(); }
+		internal static void DeleteAll() { mValues.Clear(); }
 		public static void Save() { }
 	}
 }

@@ -5,7 +5,7 @@ namespace UnityEngine
 	{
 		private static System.Random sRandom = new System.Random(0);
 
-		public static void InitState(int seed) { sRandom = new System.Random(seed); }
+		internal static void InitState(int seed) { sRandom = new System.Random(seed); }
 
 		public static float value { get { return (float)sRandom.NextDouble(); } }
 

@@ -9,11 +9,10 @@ namespace UnityEngine
 
 		public static float time { get { return mTime; } }
 		public static float deltaTime { get { return mDeltaTime; } }
-		public static float unscaledTime { get { return mUnscaledTime; } }
 		public static float unscaledDeltaTime { get { return mUnscaledDeltaTime; } }
 		public static float realtimeSinceStartup { get { return mRealtime; } }
 		public static int frameCount { get { return mFrameCount; } }
-		public static float fixedDeltaTime = 0.02f;
+		internal static float fixedDeltaTime = 0.02f;
 
 		public static float timeScale
 		{

@@ -1,10 +1,9 @@
 // Stand-in for the Unity engine's Transform: the hierarchy and local/world poses, computed for real.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		private Transform mParent;
 		private readonly List<Transform> mChildren = new List<Transform>();
@@ -41,7 +40,7 @@ namespace UnityEngine
 			set { SetParent(value, true); }
 		}
 
-		public void SetParent(Transform newParent, bool worldPositionStays = true)
+		private void SetParent(Transform newParent, bool worldPositionStays = true)
 		{
 			if (newParent == mParent) return;
 			bool wasActive = gameObject.activeInHierarchy;
@@ -60,24 +59,11 @@ namespace UnityEngine
 			else if (wasActive && !gameObject.activeInHierarchy) gameObject.DeactivateTree();
 		}
 
-		public Transform root { get { return mParent == null ? this : mParent.root; } }
+		internal Transform root { get { return mParent == null ? this : mParent.root; } }
 
 		public int childCount { get { return mChildren.Count; } }
 
 		public Transform GetChild(int index) { return mChildren[index]; }
-
-		public Transform Find(string path)
-		{
-			Transform t = this;
-			foreach (string part in path.Split('/'))
-			{
-				t = t.mChildren.Find(c => c.name == part);
-				if (t == null) return null;
-			}
-			return t;
-		}
-
-		public IEnumerator GetEnumerator() { return Children().GetEnumerator(); }
 
 		public Vector3 position
 		{
@@ -99,12 +85,6 @@ namespace UnityEngine
 			set { rotation = Quaternion.Euler(value); }
 		}
 
-		public Vector3 localEulerAngles
-		{
-			get { return localRotation.eulerAngles; }
-			set { localRotation = Quaternion.Euler(value); }
-		}
-
 		public Vector3 forward
 		{
 			get { return rotation * Vector3.forward; }
@@ -115,7 +95,7 @@ namespace UnityEngine
 
 		public Vector3 up { get { return rotation * Vector3.up; } }
 
-		public Vector3 TransformPoint(Vector3 p)
+		internal Vector3 TransformPoint(Vector3 p)
 		{
 			Vector3 local = localPosition + localRotation * Vector3.Scale(localScale, p);
 			return mParent == null ? local : mParent.TransformPoint(local);
@@ -145,11 +125,6 @@ namespace UnityEngine
 		{
 			if (relativeTo == Space.Self) localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
 			else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-		}
-
-		public void Translate(Vector3 translation, Space relativeTo = Space.Self)
-		{
-			position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
 		}
 
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
