@@ -27,13 +27,7 @@ public class WaterReflection : MonoBehaviour
 			return;
 
 		if (!mReflectionCamera)
-		{
-			GameObject go = new GameObject("WaterReflectionCamera");
-			mReflectionCamera = go.AddComponent<Camera>();
-			mReflectionCamera.enabled = false;
-			mReflectionTexture = new RenderTexture(mTextureSize, mTextureSize, 16);
-			mReflectionCamera.targetTexture = mReflectionTexture;
-		}
+			mReflectionCamera = WaterRefraction.CreateCamera("WaterReflectionCamera", mTextureSize, out mReflectionTexture);
 
 		// Mirror the camera's position and view through the plane.
 		Vector3 normal = transform.up;

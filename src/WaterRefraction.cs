@@ -22,13 +22,7 @@ public class WaterRefraction : MonoBehaviour
 			return;
 
 		if (!mRefractionCamera)
-		{
-			GameObject go = new GameObject("WaterRefractionCamera");
-			mRefractionCamera = go.AddComponent<Camera>();
-			mRefractionCamera.enabled = false;
-			mRefractionTexture = new RenderTexture(mTextureSize, mTextureSize, 16);
-			mRefractionCamera.targetTexture = mRefractionTexture;
-		}
+			mRefractionCamera = CreateCamera("WaterRefractionCamera", mTextureSize, out mRefractionTexture);
 
 		mRefractionCamera.transform.position = currentCamera.transform.position;
 		mRefractionCamera.transform.rotation = currentCamera.transform.rotation;
@@ -36,6 +30,18 @@ public class WaterRefraction : MonoBehaviour
 		mRefractionCamera.Render();
 
 		GetComponent<Renderer>().sharedMaterial.SetTexture("_RefractionTex", mRefractionTexture);
+	}
+
+	/// <summary>
+	/// A disabled camera, rendered by hand, that draws into a new square texture.
+	/// </summary>
+	public static Camera CreateCamera(string name, int textureSize, out RenderTexture texture)
+	{
+		Camera camera = new GameObject(name).AddComponent<Camera>();
+		camera.enabled = false;
+		texture = new RenderTexture(textureSize, textureSize, 16);
+		camera.targetTexture = texture;
+		return camera;
 	}
 
 	void OnDisable()
