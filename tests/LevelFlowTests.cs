@@ -6,8 +6,9 @@ public class LevelFlowTests : TestBase
 {
 	private static MainMenuManager BuildMainMenu(CourseSelectUiManager courseSelect)
 	{
-		MainMenuManager menu = Make<MainMenuManager>("MainMenu");
-		menu.gameObject.SetActive(false);
+		var menuGo = new GameObject("MainMenu");
+		menuGo.SetActive(false);
+		MainMenuManager menu = menuGo.AddComponent<MainMenuManager>();
 		menu.mIntroFade = Make<TweenAlpha>("IntroFade").gameObject;
 		menu.mLaunchRace = Make<TweenAlpha>("LaunchRace").gameObject;
 		menu.mLaunchAttractMode = Make<TweenAlpha>("LaunchAttractMode").gameObject;
