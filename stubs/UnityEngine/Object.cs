@@ -35,11 +35,11 @@ namespace UnityEngine
 
 		public static implicit operator bool(Object o) { return Alive(o); }
 
-		// Destroy takes effect at the end of the frame (or after t seconds).
-		public static void Destroy(Object obj, float t = 0.0f)
+		// Destroy takes effect at the end of the frame.
+		public static void Destroy(Object obj)
 		{
 			if (!Alive(obj)) return;
-			StandIn.mPendingDestroys.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
+			StandIn.mPendingDestroys.Add(obj);
 		}
 
 		public static void DestroyImmediate(Object obj)
@@ -73,18 +73,9 @@ namespace UnityEngine
 			return Clone(original, position, rotation);
 		}
 
-		public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, null); }
-
 		private static Object Clone(Object original, Vector3? position, Quaternion? rotation)
 		{
-			GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-			if (source == null)
-			{
-				Object copy = (Object)Activator.CreateInstance(original.GetType(), true);
-				CopyFields(original, copy, new Dictionary<object, object>(), true);
-				copy.name = original.name + "(Clone)";
-				return copy;
-			}
+			GameObject source = original as GameObject ?? ((Component)original).gameObject;
 			var map = new Dictionary<object, object>();
 			GameObject clone = source.CloneTree(null, map);
 			foreach (KeyValuePair<object, object> pair in new List<KeyValuePair<object, object>>(map))

@@ -6,7 +6,7 @@ namespace UnityEngine
 	public static class StandIn
 	{
 		internal static readonly List<Coroutine> mCoroutines = new List<Coroutine>();
-		internal static readonly List<KeyValuePair<Object, float>> mPendingDestroys = new List<KeyValuePair<Object, float>>();
+		internal static readonly List<Object> mPendingDestroys = new List<Object>();
 		internal static readonly List<KeyValuePair<string, IDictionary<string, object>>> mAnalyticsEvents = new List<KeyValuePair<string, IDictionary<string, object>>>();
 		internal static readonly List<string> mAndroidCalls = new List<string>();
 		internal static readonly List<string> mLoadedLevels = new List<string>();
@@ -69,10 +69,10 @@ namespace UnityEngine
 			Broadcast("LateUpdate");
 			Render();
 			Broadcast("OnGUI");
-			for (int i = mPendingDestroys.FindIndex(p => p.Value <= Time.time); i >= 0; i = mPendingDestroys.FindIndex(p => p.Value <= Time.time))
+			while (mPendingDestroys.Count > 0)
 			{
-				Object target = mPendingDestroys[i].Key;
-				mPendingDestroys.RemoveAt(i);
+				Object target = mPendingDestroys[0];
+				mPendingDestroys.RemoveAt(0);
 				Object.DestroyImmediate(target);
 			}
 		}
