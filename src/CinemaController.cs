@@ -17,11 +17,6 @@ public class CinemaController : MonoBehaviour
 	private bool[] mStarted = new bool[0];
 	private bool[] mDone = new bool[0];
 
-	public bool IsPlaying
-	{
-		get { return mPlaying; }
-	}
-
 	public bool Paused
 	{
 		get { return mPaused; }

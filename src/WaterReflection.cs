@@ -11,16 +11,6 @@ public class WaterReflection : MonoBehaviour
 	private Camera mReflectionCamera;
 	private RenderTexture mReflectionTexture;
 
-	public RenderTexture ReflectionTexture
-	{
-		get { return mReflectionTexture; }
-	}
-
-	public Camera ReflectionCamera
-	{
-		get { return mReflectionCamera; }
-	}
-
 	public void WaterMeshBeingRendered(Camera currentCamera)
 	{
 		if (!currentCamera)

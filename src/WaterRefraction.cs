@@ -11,11 +11,6 @@ public class WaterRefraction : MonoBehaviour
 	private Camera mRefractionCamera;
 	private RenderTexture mRefractionTexture;
 
-	public RenderTexture RefractionTexture
-	{
-		get { return mRefractionTexture; }
-	}
-
 	public void WaterMeshBeingRendered(Camera currentCamera)
 	{
 		if (!currentCamera)

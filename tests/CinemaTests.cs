@@ -59,7 +59,6 @@ public class CinemaTests : TestBase
 
 		Frames(10);
 		Assert.False(cinema.GetComponentInChildren<GUITexture>());
-		Assert.False(cinema.IsPlaying);
 		Assert.False(CinemaManager.IsCinemaPlaying);
 		Assert.Equal(1.0f, Time.timeScale);
 		Assert.False(effects.VignetteEnabled);
@@ -92,7 +91,7 @@ public class CinemaTests : TestBase
 
 		StandIn.SetKey(KeyCode.A, true);
 		StandIn.Frame(FrameSeconds);
-		Assert.False(cinema.IsPlaying);
+		Assert.False(CinemaManager.IsCinemaPlaying);
 		Near(new Vector3(10, 0, 0), mover.transform.position);
 		Assert.Equal(2.0f, mover.transform.localScale.x, 3);
 		Assert.False(speaker.isPlaying);
@@ -162,7 +161,7 @@ public class CinemaTests : TestBase
 		Assert.True(hud.activeSelf);
 		Assert.True(player.GetComponent<PlayerPlaneController>().enabled);
 		Assert.True(npc.GetComponent<AIPlaneController>().enabled);
-		Assert.False(cinema.IsPlaying);
+		Assert.False(CinemaManager.IsCinemaPlaying);
 		Assert.NotNull(CinemaClipRegistry.FindDescriptorByType(typeof(CinemaGoToTransformClip)));
 		Assert.Equal("Fade Screen", new DerivedCinemaClip { ClipTypeName = "CinemaFadeScreenClip" }.GetDescriptor().UiName);
 	}

@@ -194,25 +194,27 @@ public class RenderingTests : TestBase
 		go.AddComponent<MeshRenderer>().sharedMaterial = lake;
 		go.AddComponent<WaterBase>();
 		StandIn.Frame(FrameSeconds);
-		WaterReflection reflection = go.GetComponent<WaterReflection>();
-		Assert.Same(reflection.ReflectionTexture, lake.GetTexture("_ReflectionTex"));
-		Assert.Same(go.GetComponent<WaterRefraction>().RefractionTexture, lake.GetTexture("_RefractionTex"));
-		Near(new Vector3(0, -10, -10), reflection.ReflectionCamera.transform.position);
+		Assert.IsType<RenderTexture>(lake.GetTexture("_ReflectionTex"));
+		Assert.IsType<RenderTexture>(lake.GetTexture("_RefractionTex"));
+		Assert.NotSame(lake.GetTexture("_ReflectionTex"), lake.GetTexture("_RefractionTex"));
+		Transform reflection = GameObject.Find("WaterReflectionCamera").transform;
+		Assert.True(camera.transform.rotation == GameObject.Find("WaterRefractionCamera").transform.rotation);
+		Near(new Vector3(0, -10, -10), reflection.position);
 
 		camera.transform.position = new Vector3(0, 20, 0);
 		StandIn.Frame(FrameSeconds);
-		Near(new Vector3(0, -10, -10), reflection.ReflectionCamera.transform.position);
+		Near(new Vector3(0, -10, -10), reflection.position);
 
 		Collider cameraCollider = camera.gameObject.AddComponent<Collider>();
 		go.SendMessage("OnTriggerEnter", cameraCollider);
 		camera.transform.rotation = Quaternion.Euler(30, 0, 0);
 		StandIn.Frame(FrameSeconds);
-		Near(new Vector3(0, -20, 0), reflection.ReflectionCamera.transform.position);
-		Assert.Equal(330.0f, reflection.ReflectionCamera.transform.eulerAngles.x, 2);
+		Near(new Vector3(0, -20, 0), reflection.position);
+		Assert.Equal(330.0f, reflection.eulerAngles.x, 2);
 		go.SendMessage("OnTriggerExit", cameraCollider);
 		camera.transform.position = new Vector3(0, 5, 0);
 		StandIn.Frame(FrameSeconds);
-		Near(new Vector3(0, -20, 0), reflection.ReflectionCamera.transform.position);
+		Near(new Vector3(0, -20, 0), reflection.position);
 	}
 
 	private class ColorShiftProbe : ColorShiftEffect
