@@ -50,7 +50,9 @@ public class InRaceUiManager : MonoBehaviour
 
 	public void ShowLeaderboardUI()
 	{
-		GooglePlayGames.PlayGamesPlatform.Instance.ShowLeaderboardUI("YOUR_LEADERBOARD_ID", GooglePlayGames.BasicApi.LeaderboardTimeSpan.AllTime, null);
+		// The raced track's best-time board, by its mapped name.
+		LeaderboardMappings.Initialize();
+		GooglePlayGames.PlayGamesPlatform.Instance.ShowLeaderboardUI(LeaderboardMappings.GetBestTimeLeaderboardName(Track.Instance.name), GooglePlayGames.BasicApi.LeaderboardTimeSpan.AllTime, null);
 
 	}
 	

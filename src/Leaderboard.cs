@@ -12,9 +12,8 @@ public abstract class Leaderboard : MonoBehaviour
 
         if (time >= 0)
         {
-            // The last field is hundredths, not milliseconds: 83.456 gives "01:23:46". Rounding
-            // 59.999 gives seconds 59 with hundredths 0, so it shows 00:59:00.
-            int milliseconds = Mathf.RoundToInt(time * 100.0f) % 100;
+            // The last field is hundredths, not milliseconds, truncated like the others: 83.456 gives "01:23:45".
+            int milliseconds = (int)(time * 100.0f) % 100;
             int seconds = (int)(time % 60);
             int minutes = (int)(time / 60);
 

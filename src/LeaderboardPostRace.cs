@@ -10,6 +10,7 @@ public class LeaderboardPostRace : Leaderboard
     public Results mResults = null;
     public RaceEntry[] mRaceEntries = null;
     public RaceEntry mRankOut = null;
+    string mTrackName;
 
     /// <summary>
     /// LeaderboardMappings must be ready before SetResults asks it for names.
@@ -100,7 +101,15 @@ public class LeaderboardPostRace : Leaderboard
         if (null != lsd && lsd.Status == ResponseStatus.Success && null != lsd.Scores)
         {
             for (int i = 0; i < lsd.Scores.Length; ++i)
+            {
                 setRaceEntry(i, lsd.Scores[i]);
+                // Each row shown is kept for the menu's board of this track.
+                if (i < mRaceEntries.Length)
+                {
+                    PlayerPrefs.SetString(mTrackName + Identifiers.EntryName + i, lsd.Scores[i].userID);
+                    PlayerPrefs.SetFloat(mTrackName + Identifiers.EntryTime + i, lsd.Scores[i].value / 1000.0f);
+                }
+            }
         }
     }
 
@@ -118,20 +127,28 @@ public class LeaderboardPostRace : Leaderboard
 
     public void OnBestTimeSubmit(bool result)
     {
-        // Runs after submission whatever the result, loading one player-centred all-time score.
+        // Runs after submission whatever the result, loading one player-centred all-time score,
+        // then the top scores for the board's rows.
         PlayGamesPlatform.Instance.LoadScores(
-            "BEST_TIMES_LEADERBOARD_ID",
+            LeaderboardMappings.GetBestTimeLeaderboardName(mTrackName),
             LeaderboardStart.PlayerCentered,
             1,
             LeaderboardCollection.Public,
             LeaderboardTimeSpan.AllTime,
             OnBestTimesForPlayerLoaded);            
+        PlayGamesPlatform.Instance.LoadScores(
+            LeaderboardMappings.GetBestTimeLeaderboardName(mTrackName),
+            LeaderboardStart.TopScores,
+            mRaceEntries.Length,
+            LeaderboardCollection.Public,
+            LeaderboardTimeSpan.AllTime,
+            OnBestTimesOverallLoaded);
     }
 
     public void OnBestLapSubmit(bool result)
     {
         PlayGamesPlatform.Instance.LoadScores(
-            "BEST_LAPS_LEADERBOARD_ID",
+            LeaderboardMappings.GetBestLapLeaderboardName(mTrackName),
             LeaderboardStart.PlayerCentered,
             1,
             LeaderboardCollection.Public,
@@ -148,36 +165,37 @@ public class LeaderboardPostRace : Leaderboard
         // Signed-in players report online; otherwise bests are kept in PlayerPrefs on the device.
         if (Social.localUser.authenticated && Track.Instance)
         {
-            string trackName = Track.Instance.name;
+            string trackName = mTrackName = Track.Instance.name;
             string bestTimeLeaderboard = LeaderboardMappings.GetBestTimeLeaderboardName(trackName);
             string bestLapLeaderboard = LeaderboardMappings.GetBestLapLeaderboardName(trackName);
             
             // Times are sent in whole milliseconds, truncated: 83.4567 s becomes 83456.
             Social.ReportScore(
                 (long)(totalTime * 1000f), 
-                "BEST_TIMES_LEADERBOARD_ID",
+                bestTimeLeaderboard,
                 OnBestTimeSubmit);
 
             Social.ReportScore(
                 (long)(bestLapTime * 1000f),
-                "BEST_LAPS_LEADERBOARD_ID",
+                bestLapLeaderboard,
                 OnBestLapSubmit);
         }
         else
         {
-            // Infinity as default means the first finished race always becomes the record. These
-            // keys carry no track name.
-            float currentRecordTotalTime = PlayerPrefs.GetFloat("totalTime", float.PositiveInfinity);
+            // Infinity as default means the first finished race always becomes the record. The keys
+            // are prefixed with the track's name.
+            string track = Track.Instance ? Track.Instance.name : string.Empty;
+            float currentRecordTotalTime = PlayerPrefs.GetFloat(track + Identifiers.RecordBestTotalTime, float.PositiveInfinity);
             if (totalTime < currentRecordTotalTime)
             {
-                PlayerPrefs.SetFloat("totalTime", totalTime);
+                PlayerPrefs.SetFloat(track + Identifiers.RecordBestTotalTime, totalTime);
                 currentRecordTotalTime = totalTime;
             }
 
-            float currentRecordBestLapTime = PlayerPrefs.GetFloat("bestLapTime", float.PositiveInfinity);
+            float currentRecordBestLapTime = PlayerPrefs.GetFloat(track + Identifiers.RecordBestLapTime, float.PositiveInfinity);
             if (bestLapTime < currentRecordBestLapTime)
             {
-                PlayerPrefs.SetFloat("bestLapTime", bestLapTime);
+                PlayerPrefs.SetFloat(track + Identifiers.RecordBestLapTime, bestLapTime);
                 currentRecordBestLapTime = bestLapTime;
             }
             // Round-trips through milliseconds, so shown records are truncated to 1 ms.

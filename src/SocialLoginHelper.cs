@@ -145,6 +145,7 @@ public class SocialLoginHelper : MonoBehaviour
     {
         SetAutoLoginEnabled(true);
         SignInButtons(false);
+        SignOutButtons(true);
         
         // If signed in, always enable 'on sign in' enable disable objects
         for (int i = 0; i < mOnSignInEnable.Length; i++)
@@ -174,8 +175,7 @@ public class SocialLoginHelper : MonoBehaviour
 
     void OnSignOut()
     {
-        // The sign-out buttons are hidden in the signed-out state; OnSignIn never shows them
-        // again.
+        // The sign-out buttons are hidden in the signed-out state.
         SignOutButtons(false);
         SignInButtons(true);
 

@@ -219,8 +219,12 @@ public class CinemaTests : TestBase
 		inRace.OnResumeButtonFinished();
 		Assert.True(inRace.mRaceHudGo.activeSelf);
 		Assert.Equal(1.0f, Time.timeScale);
+		StandIn.SignInSucceeds = true;
+		Social.localUser.Authenticate(null);
 		inRace.ShowAchievementsUI();
 		Assert.Contains("ShowAchievementsUI", StandIn.SocialCalls);
+		inRace.ShowLeaderboardUI();
+		Assert.Contains("ShowLeaderboardUI " + GPGSIds.leaderboard_track01_best_time, StandIn.SocialCalls);
 		inRace.OnRestartButtonFinished();
 		RunUntilLoaded();
 		Assert.Equal("Track01", Application.loadedLevelName);

@@ -170,8 +170,9 @@ public class RaceTests : TestBase
 		Assert.False(player.EffectManager.GetEffectGo("FireWorks").GetComponent<ParticleSystem>().isStopped);
 		Assert.True(Helpers.FindTransform("Leaderboard", ui.transform).gameObject.activeSelf);
 		Assert.Equal("1", Text(ui, "ResultPosition"));
-		Assert.Equal("00:01:50", Text(ui, "ResultLap"));
-		Assert.Equal("00:06:20", Text(ui, "ResultTotal"));
+		// Times summed from 0.1 s frames fall just under 1.5 s and 6.2 s, and hundredths are truncated.
+		Assert.Equal("00:01:49", Text(ui, "ResultLap"));
+		Assert.Equal("00:06:19", Text(ui, "ResultTotal"));
 		Assert.Contains(StandIn.AnalyticsEvents, e => e.Key == "raceEnd");
 	}
 }

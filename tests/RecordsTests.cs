@@ -17,9 +17,13 @@ public class RecordsTests : TestBase
 	}
 
 	[Fact]
-	public void SignedOutBestsStayInPlayerPrefsAndSignedInScoresAreReportedAndReadBack()
+	public void SignedOutBestsStayPerTrackAndSignedInScoresAreReportedReadBackAndShownInTheMenu()
 	{
 		GameObject ui = RaceTests.InRaceUi();
+		var game = new GameObject("Game");
+		game.tag = "Game";
+		game.AddComponent<Game>();
+		Track track = Make<Track>("Track01");
 		LeaderboardPostRace board = Board(ui);
 		Assert.Equal(" ", RaceTests.Text(ui, "Time0"));
 		Assert.False(Helpers.FindTransform("RankOutRow", ui.transform).gameObject.activeSelf);
@@ -28,17 +32,22 @@ public class RecordsTests : TestBase
 		Assert.Equal("2", RaceTests.Text(ui, "ResultPosition"));
 		Assert.Equal("01:35:25", RaceTests.Text(ui, "ResultTotal"));
 		Assert.Equal("00:30:50", RaceTests.Text(ui, "RecordLap"));
-		Run(board.SetResults(3, 40.0f, 120.0f));
-		Assert.Equal("02:00:00", RaceTests.Text(ui, "ResultTotal"));
-		Assert.Equal(95.25f, PlayerPrefs.GetFloat("totalTime"));
-		Assert.Equal(30.5f, PlayerPrefs.GetFloat("bestLapTime"));
-		Assert.Equal("01:35:25", RaceTests.Text(ui, "RecordTotal"));
+		Run(board.SetResults(3, 40.0f, 82.996f));
+		Assert.Equal("01:22:99", RaceTests.Text(ui, "ResultTotal"));
+		Assert.Equal("01:22:99", RaceTests.Text(ui, "RecordTotal"));
+		Assert.Equal("00:30:50", RaceTests.Text(ui, "RecordLap"));
+		Assert.Equal(82.996f, PlayerPrefs.GetFloat("Track01" + Leaderboard.Identifiers.RecordBestTotalTime));
 		Assert.DoesNotContain(StandIn.SocialCalls, call => call.StartsWith("ReportScore"));
 
-		// Signed in, on a track started from the main scene.
-		var game = new GameObject("Game");
-		game.tag = "Game";
-		game.AddComponent<Game>();
+		// A slower race on another track keeps its own record.
+		Object.DestroyImmediate(track.gameObject);
+		track = Make<Track>("Track01B");
+		Run(board.SetResults(1, 41.0f, 120.0f));
+		Assert.Equal("02:00:00", RaceTests.Text(ui, "RecordTotal"));
+		Assert.Equal("00:41:00", RaceTests.Text(ui, "RecordLap"));
+
+		// Signed in on Track01: reported to the track's board and read back into the record and the rows.
+		Object.DestroyImmediate(track.gameObject);
 		Make<Track>("Track01");
 		StandIn.SignInSucceeds = true;
 		var helper = Make<SocialLoginHelper>("Social");
@@ -46,43 +55,35 @@ public class RecordsTests : TestBase
 		helper.mSignOutButtons = new UIButton[0];
 		helper.mOnSignInEnable = helper.mOnSignInDisable = new GameObject[0];
 		helper.SignIn(0);
-		Run(board.SetResults(1, 25.125f, 80.0f));
-		Assert.Contains("ReportScore BEST_TIMES_LEADERBOARD_ID 80000", StandIn.SocialCalls);
-		Assert.Contains("ReportScore BEST_LAPS_LEADERBOARD_ID 25125", StandIn.SocialCalls);
-		Assert.Equal("01:20:00", RaceTests.Text(ui, "RecordTotal"));
+		Run(board.SetResults(1, 25.125f, 80.25f));
+		Assert.Equal("01:20:25", RaceTests.Text(ui, "RecordTotal"));
 		Assert.Equal("00:25:12", RaceTests.Text(ui, "RecordLap"));
-		Assert.Equal(95.25f, PlayerPrefs.GetFloat("totalTime"));
-
-		board.OnBestTimesOverallLoaded(null);
-		GooglePlayGames.PlayGamesPlatform.Instance.LoadScores("BEST_TIMES_LEADERBOARD_ID", GooglePlayGames.BasicApi.LeaderboardStart.TopScores, 10,
-			GooglePlayGames.BasicApi.LeaderboardCollection.Public, GooglePlayGames.BasicApi.LeaderboardTimeSpan.AllTime, board.OnBestTimesOverallLoaded);
 		Assert.Equal("1", RaceTests.Text(ui, "Rank0"));
 		Assert.Equal("LocalPlayer", RaceTests.Text(ui, "Name0"));
-		Assert.Equal("01:20:00", RaceTests.Text(ui, "Time0"));
-	}
+		Assert.Equal("01:20:25", RaceTests.Text(ui, "Time0"));
+		long reported = 0;
+		GooglePlayGames.PlayGamesPlatform.Instance.LoadScores(GPGSIds.leaderboard_track01_best_time, GooglePlayGames.BasicApi.LeaderboardStart.TopScores, 10,
+			GooglePlayGames.BasicApi.LeaderboardCollection.Public, GooglePlayGames.BasicApi.LeaderboardTimeSpan.AllTime, data => reported = data.Scores[0].value);
+		Assert.Equal(80250, reported);
 
-	[Fact]
-	public void MenuBoardShowsStoredEntriesOrPlaceholders()
-	{
+		// The menu's board for Track01 shows the loaded top scores, placeholders past them.
 		var menu = new GameObject("Menu");
 		GameObject row = Scenes.Child(menu, "Row");
 		foreach (string name in new[] { "Rank", "Name", "Time", "Name1", "Time1" })
 			Scenes.Child(row, name).AddComponent<UILabel>();
-		PlayerPrefs.mValues["Track01" + Leaderboard.Identifiers.EntryName + 0] = "Ace";
-		PlayerPrefs.SetFloat("Track01" + Leaderboard.Identifiers.EntryTime + 0, 75.5f);
-		var boardGo = new GameObject("Board");
-		boardGo.SetActive(false);
-		LeaderboardInMenu board = boardGo.AddComponent<LeaderboardInMenu>();
-		board.mTrackName = "Track01";
+		var menuBoardGo = new GameObject("Board");
+		menuBoardGo.SetActive(false);
+		LeaderboardInMenu menuBoard = menuBoardGo.AddComponent<LeaderboardInMenu>();
+		menuBoard.mTrackName = "Track01";
 		System.Func<string, Helpers.TransformLocationInfo> at = n => new Helpers.TransformLocationInfo { TransformRootActiveName = "Menu", TransformToFindName = n };
-		board.mRaceEntries = new[]
+		menuBoard.mRaceEntries = new[]
 		{
 			new Leaderboard.RaceEntry { mUiRankGoLocation = at("Rank"), mUiNameGoLocation = at("Name"), mUiTotalTimeGoLocation = at("Time") },
 			new Leaderboard.RaceEntry { mUiRankGoLocation = at("Rank"), mUiNameGoLocation = at("Name1"), mUiTotalTimeGoLocation = at("Time1") },
 		};
-		boardGo.SetActive(true);
-		Assert.Equal("Ace", RaceTests.Text(menu, "Name"));
-		Assert.Equal("01:15:50", RaceTests.Text(menu, "Time"));
+		menuBoardGo.SetActive(true);
+		Assert.Equal("LocalPlayer", RaceTests.Text(menu, "Name"));
+		Assert.Equal("01:20:25", RaceTests.Text(menu, "Time"));
 		Assert.Equal("----------", RaceTests.Text(menu, "Name1"));
 		Assert.Equal("99:59:99", RaceTests.Text(menu, "Time1"));
 	}
@@ -112,15 +113,17 @@ public class RecordsTests : TestBase
 		Assert.True(helper.IsSignedIn());
 		Assert.True(helper.IsAutoLoginEnabled());
 		Assert.False(signIn.gameObject.activeSelf);
+		Assert.True(signOut.gameObject.activeSelf && signOut.isEnabled);
 		Assert.True(onlineOnly.activeSelf);
 		Assert.False(offlineOnly.activeSelf);
 		Assert.Contains("ShowLeaderboardUI " + GPGSIds.leaderboard_track01_best_time, StandIn.SocialCalls);
 		helper.ShowAchievementsUI();
 		Assert.Contains("ShowAchievementsUI", StandIn.SocialCalls);
 
-		// A new menu with auto-login set signs in silently.
+		// Sign Out shows Sign In again; a new menu with auto-login set signs in silently.
 		helper.SignOut();
 		Assert.False(helper.IsSignedIn());
+		Assert.True(signIn.gameObject.activeSelf && !signOut.gameObject.activeSelf);
 		PlayerPrefs.SetInt("Social.AutoLogin", 1);
 		SocialLoginHelper next = Make<SocialLoginHelper>("Social2");
 		next.mSignInButtons = new[] { signIn };

@@ -1,6 +1,7 @@
 // Sign-in stand-in for Google Play Games: PlayGamesPlatform and its BasicApi types.
-// Calls are recorded (StandIn.SocialCalls); LoadScores answers from the scores kept by Social.ReportScore,
-// rank 1 being the lowest time.
+// Calls are recorded (StandIn.SocialCalls). A leaderboard name is mapped to its id through the AddIdMapping table;
+// an id that is not one of GPGSIds' boards fails. LoadScores answers from the scores kept by Social.ReportScore,
+// rank 1 being the lowest time. The UIs show nothing while signed out.
 using System;
 using System.Collections.Generic;
 using GooglePlayGames.BasicApi;
@@ -37,6 +38,7 @@ namespace GooglePlayGames
 	public class PlayGamesPlatform
 	{
 		private static readonly PlayGamesPlatform sInstance = new PlayGamesPlatform();
+		internal static readonly Dictionary<string, string> mIdMappings = new Dictionary<string, string>();
 
 		public static PlayGamesPlatform Instance { get { return sInstance; } }
 
@@ -46,11 +48,24 @@ namespace GooglePlayGames
 			return sInstance;
 		}
 
-		public void AddIdMapping(string fromId, string toId) { StandIn.mSocialCalls.Add("AddIdMapping " + fromId + " " + toId); }
+		public void AddIdMapping(string fromId, string toId)
+		{
+			StandIn.mSocialCalls.Add("AddIdMapping " + fromId + " " + toId);
+			mIdMappings[fromId] = toId;
+		}
+
+		// The board's id for a mapped name or an id; null when it is not one of GPGSIds' boards.
+		internal static string BoardId(string leaderboardId)
+		{
+			string id;
+			if (!mIdMappings.TryGetValue(leaderboardId, out id)) id = leaderboardId;
+			return Array.Exists(typeof(GPGSIds).GetFields(), f => id == (string)f.GetValue(null)) ? id : null;
+		}
 
 		public void ShowLeaderboardUI(string leaderboardId, LeaderboardTimeSpan span, Action<UIStatus> callback)
 		{
-			StandIn.mSocialCalls.Add("ShowLeaderboardUI " + leaderboardId);
+			string id = BoardId(leaderboardId);
+			if (Social.localUser.authenticated && id != null) StandIn.mSocialCalls.Add("ShowLeaderboardUI " + id);
 		}
 
 		public void SignOut()
@@ -62,9 +77,15 @@ namespace GooglePlayGames
 		public void LoadScores(string leaderboardId, LeaderboardStart start, int rowCount, LeaderboardCollection collection, LeaderboardTimeSpan timeSpan, Action<LeaderboardScoreData> callback)
 		{
 			StandIn.mSocialCalls.Add("LoadScores " + leaderboardId);
+			string id = BoardId(leaderboardId);
+			if (id == null)
+			{
+				callback(new LeaderboardScoreData { Status = ResponseStatus.InternalError });
+				return;
+			}
 			var ranked = new List<PlayGamesScore>();
 			Dictionary<string, long> kept;
-			if (Social.mScores.TryGetValue(leaderboardId, out kept))
+			if (Social.mScores.TryGetValue(id, out kept))
 				foreach (KeyValuePair<string, long> entry in kept) ranked.Add(new PlayGamesScore { userID = entry.Key, value = entry.Value });
 			ranked.Sort((a, b) => a.value.CompareTo(b.value));
 			for (int i = 0; i < ranked.Count; ++i) ranked[i].rank = i + 1;

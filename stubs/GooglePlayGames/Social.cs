@@ -1,6 +1,6 @@
 // Sign-in stand-in for the Unity engine's Social API (UnityEngine.Social and UnityEngine.SocialPlatforms).
 // Signed out; sign-in succeeds only when a test's own call allows it (StandIn.SignInSucceeds).
-// Reported scores are kept in memory and read back by PlayGamesPlatform.LoadScores.
+// Reported scores are kept in memory under the board's id and read back by PlayGamesPlatform.LoadScores.
 using System;
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
@@ -52,7 +52,10 @@ namespace UnityEngine
 		{
 			public ILocalUser localUser { get { return sLocalUser; } }
 
-			public void ShowAchievementsUI() { StandIn.mSocialCalls.Add("ShowAchievementsUI"); }
+			public void ShowAchievementsUI()
+			{
+				if (sLocalUser.mAuthenticated) StandIn.mSocialCalls.Add("ShowAchievementsUI");
+			}
 		}
 
 		private static readonly LocalUser sLocalUser = new LocalUser();
@@ -70,11 +73,12 @@ namespace UnityEngine
 		public static void ReportScore(long score, string board, Action<bool> callback)
 		{
 			StandIn.mSocialCalls.Add("ReportScore " + board + " " + score);
-			bool ok = sLocalUser.mAuthenticated;
+			string id = GooglePlayGames.PlayGamesPlatform.BoardId(board);
+			bool ok = sLocalUser.mAuthenticated && id != null;
 			if (ok)
 			{
 				Dictionary<string, long> scores;
-				if (!mScores.TryGetValue(board, out scores)) mScores[board] = scores = new Dictionary<string, long>();
+				if (!mScores.TryGetValue(id, out scores)) mScores[id] = scores = new Dictionary<string, long>();
 				long best;
 				if (!scores.TryGetValue(sLocalUser.id, out best) || score < best) scores[sLocalUser.id] = score;
 			}
@@ -87,6 +91,7 @@ namespace UnityEngine
 		{
 			sLocalUser.mAuthenticated = false;
 			mScores.Clear();
+			GooglePlayGames.PlayGamesPlatform.mIdMappings.Clear();
 		}
 	}
 }

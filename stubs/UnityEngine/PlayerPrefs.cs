@@ -18,6 +18,7 @@ namespace UnityEngine
 		public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
 		public static void SetInt(string key, int value) { mValues[key] = value; }
 		public static void SetFloat(string key, float value) { mValues[key] = value; }
+		public static void SetString(string key, string value) { mValues[key] = value; }
 		internal static void DeleteAll() { mValues.Clear(); }
 		public static void Save() { }
 	}
