@@ -529,12 +529,12 @@ public class AIPlaneController : AIController
 		{
 			base.Enter ();
 			
-			AIController.Perception.EventsDictionary["PathObstructedEvent"].Add(mCachedEventHandler);
+			AIController.Perception.EventsDictionary["PathClearEvent"].Add(mCachedEventHandler);
 		}
 		
 		public override void Exit()
 		{
-			AIController.Perception.EventsDictionary["PathObstructedEvent"].Remove(mCachedEventHandler);
+			AIController.Perception.EventsDictionary["PathClearEvent"].Remove(mCachedEventHandler);
 			
 			base.Exit();
 		}
@@ -836,9 +836,7 @@ public class AIPlaneController : AIController
 			{
 				Vector3 targetDir = pointOnPath - Controller.PathNavigator.CurrentPosition;
 				// Fires only with a full meter and when the path direction agrees with the nose.
-				// targetDir is not normalized, so the 0.9 threshold depends on its length as well
-				// as the angle.
-				if(mSpeedBoostGaugeController.MeterFull && Vector3.Dot(targetDir, Controller.transform.forward) > 0.9f)
+				if(mSpeedBoostGaugeController.MeterFull && Vector3.Dot(targetDir.normalized, Controller.transform.forward) > 0.9f)
 				{
 					mSpeedBoostGaugeController.Trigger();
 				}

@@ -208,6 +208,10 @@ public class RaceManager : MonoBehaviour {
         //But we are just comparing the progress variable between the racers so we can see which ones are ahead/leading the race
         for (int i = 0; i < PlaneManager.Instance.PlaneCount; ++i)
         {
+            // Resets the index order every frame, for every plane, so the sort starts again from
+            // plane order.
+            mPlanesIndexSortedBasedOnDistance[i] = i;
+
             PlaneController pc = null;
 
             if (!PlaneManager.Instance.GetPlaneAtIndex(i, out pc))
@@ -231,9 +235,6 @@ public class RaceManager : MonoBehaviour {
                 // stops the wrap at the lap boundary, or a lost path lock, from moving the
                 // ranking.
                 mPlanesDistanceTraveled[i] = dist > mPlanesDistanceTraveled[i] && dist - mPlanesDistanceTraveled[i] < (pathNavigator.PathLength * 0.5f) ? dist : ( mPlanesDistanceTraveled[i] );
-                // Resets the index order every frame, so the sort starts again from plane order.
-                // Planes skipped above keep a stale entry in the index array.
-                mPlanesIndexSortedBasedOnDistance[i] = i;
 
                 if (mDebug)
                 {

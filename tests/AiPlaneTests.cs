@@ -43,6 +43,18 @@ public class AiPlaneTests : TestBase
 		Assert.True(ai.Perception.IsSafeDistanceFromObservables());
 		Assert.Equal(Vector3.zero, ai.PathNavigator.Offset);
 
+		// Just after a sensor tick, the sensor hits an obstacle: the NPC swerves to pass it, and comes
+		// back to the path when the next tick finds the path clear.
+		ai.Perception.Knowledge.PathObstructed = true;
+		for (int i = 0; i < 10 && ai.Perception.Knowledge.PathObstructed; ++i) StandIn.Frame(FrameSeconds);
+		ai.Perception.Knowledge.PathObstructed = true;
+		ai.Perception.TriggerEvent(PerceptionPlaneController.PlaneEventIds.PathObstructedEvent);
+		Frames(2, 0.05f);
+		Assert.NotEqual(Vector3.zero, ai.PathNavigator.Offset);
+		Frames(5);
+		Assert.False(ai.Perception.Knowledge.PathObstructed);
+		Assert.Equal(Vector3.zero, ai.PathNavigator.Offset);
+
 		float speed = plane.CurrentSpeed;
 		ai.SendMessage("CrashedMessage");
 		Frames(10);
@@ -65,13 +77,16 @@ public class AiPlaneTests : TestBase
 		AIPlaneController ai = NpcOnPath(out blocker);
 		PlaneController plane = ai.GetComponent<PlaneController>();
 		Frames(5);
+		// With its nose 70 degrees off the path, a full gauge waits until the NPC has turned back.
+		plane.transform.rotation = Quaternion.Euler(0, 70, 0);
 		PickableController pickup = Make<PickableController>("GaugePickup");
 		pickup.mType = PickableController.eType.kSpeedGaugePickUp;
 		for (int i = 0; i < 3; ++i)
 			pickup.SendMessage("OnTriggerEnter", ai.GetComponent<Collider>());
-		for (int i = 0; i < 100 && !plane.IsSpeedBoostActive; ++i)
+		for (int i = 0; i < 300 && !plane.IsSpeedBoostActive; ++i)
 			StandIn.Frame(FrameSeconds);
 		Assert.True(plane.IsSpeedBoostActive);
+		Assert.True(Vector3.Angle(plane.transform.forward, Vector3.forward) < 26.0f);
 
 		ai.enabled = false;
 		Assert.False(plane.enabled);

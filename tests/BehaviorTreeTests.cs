@@ -68,6 +68,13 @@ public class BehaviorTreeTests : TestBase
 		Assert.Equal(new[] { eStatus.kFailure }, Run(new Sequence("stop", mController, false, Ok(), Fail(), after)));
 		Assert.Equal(0, after.Entered);
 
+		// A child given twice is logged once and skipped; the children after it still run.
+		Leaf twice = Ok("twice"), last = Ok("last");
+		Assert.Equal(new[] { eStatus.kSuccess }, Run(new Sequence("duplicate", mController, false, twice, twice, last)));
+		Assert.Single(StandIn.Log, line => line.Contains("Behavior already added!"));
+		Assert.Equal(1, twice.Entered);
+		Assert.Equal(1, last.Entered);
+
 		Leaf looped = Ok("looped");
 		List<eStatus> loop = Run(new Sequence("loop", mController, true, looped), 1, 10);
 		Assert.Empty(loop);
@@ -103,6 +110,7 @@ public class BehaviorTreeTests : TestBase
 		Assert.Equal(new[] { eStatus.kFailure }, Run(new Parallel("oneFail", mController, Parallel.eFailurePolicy.kOneFail, Parallel.eCompletionPolicy.kAllComplete, slow, Fail())));
 		Assert.Equal(eStatus.kInvalid, slow.Status);
 		Assert.Equal(new[] { eStatus.kSuccess }, Run(new Parallel("oneDone", mController, Parallel.eFailurePolicy.kAllFail, Parallel.eCompletionPolicy.kOneComplete, new Leaf("forever", eStatus.kRunning), Ok())));
+		Assert.Equal(new[] { eStatus.kFailure }, Run(new Parallel("noneDone", mController, Parallel.eFailurePolicy.kAllFail, Parallel.eCompletionPolicy.kOneComplete, Fail("a"), Fail("b"))));
 		Assert.Equal(new[] { eStatus.kSuccess }, Run(new Parallel("allDone", mController, Parallel.eFailurePolicy.kAllFail, Parallel.eCompletionPolicy.kAllComplete, Ok("a"), new Leaf("b", eStatus.kSuccess, 3))));
 		Assert.Equal(new[] { eStatus.kFailure }, Run(new Parallel("mixed", mController, Parallel.eFailurePolicy.kAllFail, Parallel.eCompletionPolicy.kAllComplete, Ok("a"), Ok("b"), Fail())));
 	}

@@ -110,6 +110,10 @@ public class RaceTests : TestBase
 		GameObject npcGo = Scenes.Plane("Aircraft01AI", "Npc");
 		npcGo.transform.position = new Vector3(0, 10, 250);
 		npcGo.SetActive(true);
+		// A third plane that has not crossed the start line yet ranks last.
+		GameObject lateGo = Scenes.Plane("Aircraft02AI", "Npc");
+		lateGo.transform.position = new Vector3(0, 10, 5);
+		lateGo.SetActive(true);
 		GameObject ui = InRaceUi();
 		LapCheckPoint first, second;
 		LapManager laps = Laps(out first, out second);
@@ -126,7 +130,7 @@ public class RaceTests : TestBase
 
 		Assert.False(player.enabled);
 		Assert.False(npcGo.GetComponent<PlaneController>().enabled);
-		Assert.Equal("2", hud.mUiTotalPositions.text);
+		Assert.Equal("3", hud.mUiTotalPositions.text);
 		Assert.Equal("3", hud.mUiTotalLaps.text);
 		Assert.True(laps.mRaceStartMarkerGo.activeSelf);
 

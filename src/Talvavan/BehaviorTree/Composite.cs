@@ -51,12 +51,11 @@ namespace Talvavan.BehaviorTree
 			// Add all behaviors to composite. Can be leaf or parent behaviors.
 			for (int i = 0; i < behaviors.Length; ++i)
 			{
-				// A duplicate logs an error and ends the constructor early, so it and all later
-				// behaviors are not added.
+				// A duplicate logs an error and is skipped; later behaviors are still added.
 				if (true == mChildren.Contains(behaviors[i]))
 				{
 					Debug.LogError("Behavior already added! Remove duplicate entries of the behavior: " + behaviors[i].Name + " under subtree: " + Name);
-					return;
+					continue;
 				}
 
 				mChildren.Add(behaviors[i]);

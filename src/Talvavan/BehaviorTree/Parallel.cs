@@ -169,7 +169,7 @@ namespace Talvavan.BehaviorTree
 		        {
 		            if (mFailedCount == mChildren.Count)
 		            {
-		                mController.Terminate(this, eStatus.kSuccess);
+		                mController.Terminate(this, eStatus.kFailure);
 		            }
 		            else
 		            {
