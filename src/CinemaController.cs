@@ -25,6 +25,9 @@ public class CinemaController : MonoBehaviour
 
 	public void PlayCinema()
 	{
+		// A cinema played again while it plays ends its running clips first.
+		if (mPlaying)
+			AbortCinema();
 		mStarted = new bool[Clips.Length];
 		mDone = new bool[Clips.Length];
 		for (int i = 0; i < Clips.Length; ++i)

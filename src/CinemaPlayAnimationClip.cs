@@ -293,8 +293,11 @@ public class CinemaPlayAnimationClip : CinemaClipBase
         if (animState != null)
         {
             // Clip time past the animation length wraps around; for example, 5 s into a 2 s clip
-            // gives 1 s.
-            float time = FloatModulus(ClipTime, AnimClip.length);
+            // gives 1 s. At the clip's end, a whole number of lengths shows the last frame.
+            float clipTime = Mathf.Min(ClipTime, DurationInSeconds);
+            float time = FloatModulus(clipTime, AnimClip.length);
+            if (time == 0.0f && clipTime >= DurationInSeconds)
+                time = AnimClip.length;
             if (AnimPlayMode == AnimationMode.Reverse)
             {
                 // Reverse mirrors the wrapped time, so at time 0 it shows the last frame.

@@ -312,7 +312,7 @@ public class EffectInstanceManager : MonoBehaviour, IActivateableEffect
     #endregion
 
     /// <summary>
-    /// Legacy emitters count as playing only when not looping and only for the first
+    /// Looping legacy emitters count as playing until they are stopped; others only for the first
     /// mLegacyParticleEmitDuration seconds after Activate. A ParticleSystem counts while it is not
     /// stopped or still has live particles, so a stopped system keeps the effect alive until its
     /// last particle dies.
@@ -321,12 +321,9 @@ public class EffectInstanceManager : MonoBehaviour, IActivateableEffect
     {
         bool systemsPlaying = false;
 
-        if (mLegacyParticleStarted && mActiveTimeLapsed < mLegacyParticleEmitDuration)
+        if (mLegacyParticleStarted && (mLoop ? !mDeactivating : mActiveTimeLapsed < mLegacyParticleEmitDuration))
         {
-            if (!mLoop)
-            {
-                systemsPlaying = true;
-            }
+            systemsPlaying = true;
         }
 
         for(int i=0; i<mParticleSystems.Length; i++)

@@ -24,18 +24,18 @@ public class EffectManager : MonoBehaviour
 		{
 			foreach( EffectRecord er in Effects )
 			{
-				// The record is registered before the prefab check, so a record without a prefab
-				// is still found by name.
-				mEffectLookup[ er.Name ] = er;
-				
 				if( er.EffectGoPrefab == null )
 				{
 					Debug.LogError("Prefab missing for effect: " + er.Name);
 					continue;
 				}
 				
-				er.EffectPool = new Queue<EffectRecord.EffectData>( er.NumEffectsInPool );
+				// Only a record with a prefab is registered, so a record without one is not found
+				// by name.
+				mEffectLookup[ er.Name ] = er;
+				
 				er.NumEffectsInPool = (er.NumEffectsInPool >= 1) ? er.NumEffectsInPool : 1;
+				er.EffectPool = new Queue<EffectRecord.EffectData>( er.NumEffectsInPool );
 					
 				for( int i = 0; i < er.NumEffectsInPool; ++i )
 				{		

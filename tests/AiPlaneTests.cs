@@ -128,6 +128,8 @@ public class AiPlaneTests : TestBase
 		Assert.Equal("Player", player.tag);
 		Assert.True(player.GetComponent<PlayerPlaneController>().enabled);
 		Assert.False(player.GetComponent<AIPlaneController>().enabled);
+		// The prefab's AI is disabled and so is the clone's, whose OnDisable would switch the plane off.
+		Assert.True(player.GetComponent<PlaneController>().enabled);
 		Assert.Equal("Aircraft02AI", spawner.transform.GetChild(2).name);
 		Assert.Equal(new Vector3(0, 200, 0), player.position);
 		Assert.Equal(3, manager.PlaneCount);

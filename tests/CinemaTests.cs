@@ -62,6 +62,16 @@ public class CinemaTests : TestBase
 		Assert.False(CinemaManager.IsCinemaPlaying);
 		Assert.Equal(1.0f, Time.timeScale);
 		Assert.False(effects.VignetteEnabled);
+
+		// Entered again while it plays, the cinema restarts with one overlay, gone at its end.
+		trigger.SendMessage("OnTriggerEnter", Make<Collider>("Player"));
+		Frames(5);
+		trigger.SendMessage("OnTriggerEnter", Make<Collider>("Player"));
+		StandIn.Frame(FrameSeconds);
+		Assert.Single(cinema.GetComponentsInChildren<GUITexture>());
+		Frames(70);
+		Assert.False(CinemaManager.IsCinemaPlaying);
+		Assert.Empty(cinema.GetComponentsInChildren<GUITexture>());
 	}
 
 	[Fact]
@@ -76,8 +86,10 @@ public class CinemaTests : TestBase
 		GameObject prefab = Scenes.Child(prefabs, "Balloon");
 		RenderSettings.fog = false;
 		var skipTexture = new Texture2D(64, 32) { name = "Skip" };
+		Animation waver = Make<Animation>("Waver");
 		CinemaController cinema = Cinema(
 			Clip<CinemaSkipCinemaClip>(0, 900, c => c.SkipButtonTexture = skipTexture),
+			Clip<CinemaPlayAnimationClip>(0, 45, c => { c.Actor = Ref(waver.gameObject); c.AnimClip = new AnimationClip { name = "Wave", length = 1.5f }; c.AnimEndAction = CinemaPlayAnimationClip.EndAction.HoldLastFrame; }),
 			Clip<CinemaGoToObjectClip>(0, 60, c => { c.Actor = Ref(mover); c.Target = Ref(target); }),
 			Clip<CinemaPlaySoundClip>(60, 30, c => { c.Actor = Ref(speaker.gameObject); c.SoundClip = new AudioClip { name = "Cheer" }; }),
 			Clip<CinemaSpawnObjectClip>(90, 1, c => { c.PrefabSource = prefab; c.Rename = true; c.NewName = "SpawnedBalloon"; c.Parent = Ref(target); c.Position = Vector3.up; }),
@@ -86,12 +98,14 @@ public class CinemaTests : TestBase
 			Clip<CinemaChangeRenderSettingsClip>(150, 1, c => { c.Fog = true; c.FogColor = Color.red; c.AmbientLight = Color.blue; }));
 		cinema.PlayCinema();
 		Frames(10);
+		AnimationState wave = waver["Wave"];
 		Assert.Equal(5.0f, mover.transform.position.x, 2);
 		Assert.Equal(1.5f, mover.transform.localScale.x, 2);
 
 		StandIn.SetKey(KeyCode.A, true);
 		StandIn.Frame(FrameSeconds);
 		Assert.False(CinemaManager.IsCinemaPlaying);
+		Assert.Equal(1.5f, wave.time);
 		Near(new Vector3(10, 0, 0), mover.transform.position);
 		Assert.Equal(2.0f, mover.transform.localScale.x, 3);
 		Assert.False(speaker.isPlaying);
@@ -121,6 +135,7 @@ public class CinemaTests : TestBase
 		GameObject dancer = new GameObject("Dancer");
 		Animation animation = dancer.AddComponent<Animation>();
 		var dance = new AnimationClip { name = "Dance", length = 2.0f };
+		Animation waver = Make<Animation>("Waver");
 		AudioSource speaker = Make<AudioSource>("Speaker");
 		GameObject cube = new GameObject("Cube"), spot = new GameObject("Spot");
 		spot.transform.position = new Vector3(1, 2, 3);
@@ -131,6 +146,7 @@ public class CinemaTests : TestBase
 			state(CinemaChangeGameStateClip.ChangeType.DisablePlayerControl, 0),
 			state(CinemaChangeGameStateClip.ChangeType.DisableNpcAI, 0),
 			Clip<CinemaPlayAnimationClip>(0, 90, c => { c.Actor = Ref(dancer); c.AnimClip = dance; c.AnimStartAction = CinemaPlayAnimationClip.StartAction.Play; c.AnimEndAction = CinemaPlayAnimationClip.EndAction.HoldLastFrame; }),
+			Clip<CinemaPlayAnimationClip>(0, 45, c => { c.Actor = Ref(waver.gameObject); c.AnimClip = new AnimationClip { name = "Wave", length = 1.5f }; c.AnimEndAction = CinemaPlayAnimationClip.EndAction.HoldLastFrame; }),
 			Clip<CinemaPlaySoundClip>(0, 30, c => { c.Actor = Ref(speaker.gameObject); c.SoundClip = new AudioClip { name = "Horn" }; }),
 			Clip<CinemaGUITextureClip>(0, 30, c => c.texture = new Texture2D(8, 8)),
 			Clip<CinemaWarpToObjectClip>(0, 1, c => { c.Actor = Ref(cube); c.Target = Ref(spot); }),
@@ -149,9 +165,10 @@ public class CinemaTests : TestBase
 		Assert.True(speaker.isPlaying);
 		Near(new Vector3(1, 2, 3), cube.transform.position);
 
-		AnimationState danceState = animation["Dance"];
+		AnimationState danceState = animation["Dance"], wave = waver["Wave"];
 		Frames(24);
 		Assert.Equal(0.5f, danceState.time, 2);
+		Assert.Equal(1.5f, wave.time);
 		Frames(6);
 		Assert.Equal(0.0f, danceState.speed);
 		Assert.Null(animation.GetClip("Dance"));

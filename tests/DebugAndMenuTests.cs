@@ -90,14 +90,22 @@ public class DebugAndMenuTests : TestBase
 		Frames(30);
 		Near(new Vector3(0, 120, 0), panel.transform.localPosition);
 
+		// Each centring brings the chosen item to the centre, on the scroll view's free axis only.
 		UIPanel grid = Make<UIPanel>("Grid");
+		grid.gameObject.AddComponent<UIScrollView>().canMoveVertically = false;
 		UICenterOnChild centre = Make<UICenterOnChild>("Centre", grid.gameObject);
 		GameObject cell = Scenes.Child(centre.gameObject, "Cell");
-		cell.transform.localPosition = new Vector3(-30, 0, 0);
+		cell.transform.localPosition = new Vector3(-30, 10, 0);
 		cell.AddComponent<UICenterOnSelect>();
+		GameObject next = Scenes.Child(centre.gameObject, "Next");
+		next.transform.localPosition = new Vector3(-90, 20, 0);
+		next.AddComponent<UICenterOnSelect>();
 		UICamera.selectedObject = cell;
 		Frames(30);
 		Near(new Vector3(30, 0, 0), grid.transform.localPosition);
+		UICamera.selectedObject = next;
+		Frames(30);
+		Near(new Vector3(90, 0, 0), grid.transform.localPosition);
 		centre.enabled = false;
 		grid.transform.localPosition = Vector3.zero;
 		UICamera.selectedObject = null;

@@ -54,13 +54,28 @@ public class EffectsTests : TestBase
 	public void DetachedEmitsUnknownNamesAndChildManagers()
 	{
 		EffectManager child = Make<EffectManager>("Child");
-		child.Effects = new[] { new EffectRecord { Name = "Smoke", EffectGoPrefab = ShurikenPrefab("SmokeFx"), AttachPointName = "" } };
+		child.Effects = new[]
+		{
+			new EffectRecord { Name = "Smoke", EffectGoPrefab = ShurikenPrefab("SmokeFx"), AttachPointName = "" },
+			new EffectRecord { Name = "Broken", AttachPointName = "" },
+			new EffectRecord { Name = "Spark", EffectGoPrefab = ShurikenPrefab("SparkFx"), NumEffectsInPool = -1, AttachPointName = "" },
+		};
 		EffectManager parent = Make<EffectManager>("Parent");
 		parent.Effects = new[] { new EffectRecord { Name = "Hit", EffectGoPrefab = ShurikenPrefab("HitFx"), AttachPointName = "Missing", PlayAutomatically = true } };
 		parent.Child = child;
 		StandIn.Frame(FrameSeconds);
 
 		Assert.Contains("Error: Couldn't locate effect attach point 'Missing", StandIn.Log);
+		// A record without a prefab is logged once and left out; the records after it are still
+		// stopped, and a pool below 1 holds one effect.
+		Assert.Single(StandIn.Log, line => line.Contains("Prefab missing for effect: Broken"));
+		GameObject spark = child.GetEffectGo("Spark");
+		Assert.True(spark.GetComponent<ParticleSystem>().isStopped);
+		child.Emit("Spark");
+		Assert.False(spark.GetComponent<ParticleSystem>().isStopped);
+		Assert.Same(spark, child.GetEffectGo("Spark"));
+		child.Emit("Broken");
+		Assert.Contains("Error: Effect with name Broken not found!", StandIn.Log);
 		Assert.False(parent.GetEffectGo("Hit").GetComponent<ParticleSystem>().isStopped);
 
 		parent.Emit("Smoke");
@@ -109,11 +124,20 @@ public class EffectsTests : TestBase
 		Make<ParticleEmitter>("Emitter", fresh);
 		EffectManager manager = Make<EffectManager>("Manager");
 		manager.Effects = new[] { new EffectRecord { Name = "Flash", EffectGoPrefab = fresh, AttachPointName = "" } };
+		BaseEventHandler handler = Make<BaseEventHandler>("Model", manager.gameObject);
 		StandIn.Frame(FrameSeconds);
 		manager.Emit("Flash");
 		GameObject pooled = manager.GetEffectGo("Flash");
 		Assert.True(pooled.activeSelf);
 		Assert.True(pooled.GetComponent<EffectInstanceManager>().IsActive);
+
+		// Started looping by an animation event, it plays until the end event stops it.
+		handler.SendMessage("OnEffectStartEvent", "Flash");
+		Frames(20);
+		Assert.True(pooled.activeSelf && pooled.GetComponent<EffectInstanceManager>().IsActive);
+		handler.SendMessage("OnEffectEndEvent", "Flash");
+		StandIn.Frame(FrameSeconds);
+		Assert.False(pooled.activeSelf);
 	}
 
 	[Fact]

@@ -152,7 +152,7 @@ public class RenderingTests : TestBase
 	}
 
 	[Fact]
-	public void OceanBuildsItsSpectrumAndBuffersWithoutAGpu()
+	public void OceanBuildsItsSpectrumAndRunsItsSimulationEachFrame()
 	{
 		Scenes.MainCamera();
 		var go = new GameObject("Ocean");
@@ -177,6 +177,18 @@ public class RenderingTests : TestBase
 		Assert.True(fresnel.mPixels[255].r < 0.05f);
 		ComputeBuffer displacement = material.GetBuffer("DisplaceData");
 		Assert.Equal(512 * 512, displacement.mData.Length);
+
+		// Each frame advances the spectrum's time and dispatches every kernel again.
+		float simulated = ocean.m_ShaderSpectrum.mFloats["g_Time"];
+		StandIn.Frame(FrameSeconds);
+		Assert.True(ocean.m_ShaderSpectrum.mFloats["g_Time"] > simulated);
+		Assert.Equal(2, ocean.m_ShaderSpectrum.mDispatches);
+		Assert.Equal(10, ocean.m_ShaderFFT_01.mDispatches);
+		Assert.Equal(2, ocean.m_ShaderNormals.mDispatches);
+
+		// A device without compute shaders switches the ocean off at its next render.
+		StandIn.ComputeShadersSupported = false;
+		StandIn.Frame(FrameSeconds);
 		Assert.Contains("Error: OnRenderObject(): Compute shaders are not supported!", StandIn.Log);
 		Assert.False(ocean.enabled);
 		Assert.True(displacement.mReleased);

@@ -53,7 +53,8 @@ public class SpringPanel : MonoBehaviour
 	}
 }
 
-// Moves the panel above it so the given child sits at the panel's centre.
+// Moves the panel above it, on its scroll view's free axes, so the given child sits at the panel's centre
+// (where the panel's parent has its origin), wherever the panel already is.
 public class UICenterOnChild : MonoBehaviour
 {
 	private const float kSpringStrength = 8.0f;
@@ -62,8 +63,11 @@ public class UICenterOnChild : MonoBehaviour
 	{
 		UIPanel panel = NGUITools.FindInParents<UIPanel>(gameObject);
 		if (panel == null || target == null) return;
-		Vector3 offset = panel.cachedTransform.InverseTransformPoint(target.position);
-		SpringPanel.Begin(panel.cachedGameObject, panel.cachedTransform.localPosition - offset, kSpringStrength);
+		Vector3 position = -panel.cachedTransform.InverseTransformPoint(target.position);
+		UIScrollView scrollView = panel.GetComponent<UIScrollView>();
+		if (scrollView != null && !scrollView.canMoveHorizontally) position.x = panel.cachedTransform.localPosition.x;
+		if (scrollView != null && !scrollView.canMoveVertically) position.y = panel.cachedTransform.localPosition.y;
+		SpringPanel.Begin(panel.cachedGameObject, position, kSpringStrength);
 	}
 }
 

@@ -79,8 +79,12 @@ namespace UnityEngine
 			var map = new Dictionary<object, object>();
 			GameObject clone = source.CloneTree(null, map);
 			foreach (KeyValuePair<object, object> pair in new List<KeyValuePair<object, object>>(map))
+			{
 				if (pair.Key is Component c && !(c is Transform))
 					CopyFields(c, pair.Value, map, c.GetType().Assembly == typeof(Object).Assembly);
+				// Whether each behaviour is enabled is copied too, before the clone wakes.
+				if (pair.Key is Behaviour b) ((Behaviour)pair.Value).enabled = b.enabled;
+			}
 			clone.name = source.name + "(Clone)";
 			if (position.HasValue) clone.transform.position = position.Value;
 			if (rotation.HasValue) clone.transform.rotation = rotation.Value;

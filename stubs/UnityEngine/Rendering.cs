@@ -157,18 +157,20 @@ namespace UnityEngine
 		public void Release() { mReleased = true; }
 	}
 
-	// Kernels are found by name; dispatching runs nothing here.
+	// Kernels are found by name; float values set are kept and dispatches counted; dispatching runs nothing here.
 	public class ComputeShader : Object
 	{
 		private readonly List<string> mKernels;
+		internal readonly Dictionary<string, float> mFloats = new Dictionary<string, float>();
+		internal int mDispatches;
 
 		public ComputeShader(params string[] kernels) { mKernels = new List<string>(kernels); }
 
 		public int FindKernel(string name) { return mKernels.IndexOf(name); }
 		public void SetInt(string name, int value) { }
-		public void SetFloat(string name, float value) { }
+		public void SetFloat(string name, float value) { mFloats[name] = value; }
 		public void SetBuffer(int kernelIndex, string name, ComputeBuffer buffer) { }
-		public void Dispatch(int kernelIndex, int threadGroupsX, int threadGroupsY, int threadGroupsZ) { }
+		public void Dispatch(int kernelIndex, int threadGroupsX, int threadGroupsY, int threadGroupsZ) { ++mDispatches; }
 	}
 }
 

@@ -19,6 +19,9 @@ namespace UnityEngine
 
 		public static string graphicsDeviceName { get { return mGraphicsDeviceName; } }
 
-		public static bool supportsComputeShaders { get { return false; } }
+		internal static bool mSupportsComputeShaders = true;
+
+		// The devices the game accepts support compute shaders; StandIn.ComputeShadersSupported says otherwise.
+		public static bool supportsComputeShaders { get { return mSupportsComputeShaders; } }
 	}
 }

@@ -27,6 +27,7 @@ namespace UnityEngine
 		// What the device reports.
 		public static string GraphicsDeviceName { set { SystemInfo.mGraphicsDeviceName = value; } }
 		public static RuntimePlatform Platform { set { Application.mPlatform = value; } }
+		public static bool ComputeShadersSupported { set { SystemInfo.mSupportsComputeShaders = value; } }
 
 		// Input as the device would give it; it holds until changed.
 		public static void SetKey(KeyCode key, bool held) { Hold(Input.KeyName(key), held); }
@@ -149,6 +150,7 @@ namespace UnityEngine
 			Application.mPlatform = RuntimePlatform.LinuxPlayer;
 			Application.mQuitRequested = false;
 			SystemInfo.mGraphicsDeviceName = "";
+			SystemInfo.mSupportsComputeShaders = true;
 			Random.InitState(0);
 		}
 	}
