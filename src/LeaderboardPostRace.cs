@@ -129,15 +129,16 @@ public class LeaderboardPostRace : Leaderboard
     {
         // Runs after submission whatever the result, loading one player-centred all-time score,
         // then the top scores for the board's rows.
+        string bestTimeLeaderboard = LeaderboardMappings.GetBestTimeLeaderboardName(mTrackName);
         PlayGamesPlatform.Instance.LoadScores(
-            LeaderboardMappings.GetBestTimeLeaderboardName(mTrackName),
+            bestTimeLeaderboard,
             LeaderboardStart.PlayerCentered,
             1,
             LeaderboardCollection.Public,
             LeaderboardTimeSpan.AllTime,
             OnBestTimesForPlayerLoaded);            
         PlayGamesPlatform.Instance.LoadScores(
-            LeaderboardMappings.GetBestTimeLeaderboardName(mTrackName),
+            bestTimeLeaderboard,
             LeaderboardStart.TopScores,
             mRaceEntries.Length,
             LeaderboardCollection.Public,

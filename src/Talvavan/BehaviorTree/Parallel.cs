@@ -167,14 +167,9 @@ namespace Talvavan.BehaviorTree
 		        }
 		        else if (mFailurePolicy == Parallel.eFailurePolicy.kAllFail)
 		        {
-		            if (mFailedCount == mChildren.Count)
-		            {
-		                mController.Terminate(this, eStatus.kFailure);
-		            }
-		            else
-		            {
-		                mController.Terminate(this, eStatus.kFailure);
-		            }
+		            // Under kOneComplete any success has already ended the parallel, so every child
+		            // failed here.
+		            mController.Terminate(this, eStatus.kFailure);
 		        }
 		    }
 		}
