@@ -46,10 +46,10 @@ public class FPSCounter : MonoBehaviour
 	// Update is called once per frame 
 	void Update() 
 	{
-		timeLeft -= Time.deltaTime; 
+		timeLeft -= Time.unscaledDeltaTime; 
 		// Sums per-frame rates, not frames, so the interval value is a mean of instantaneous FPS.
 		// Multiplying by timeScale makes a paused game (timeScale 0) read as 0 FPS.
-		accum    += Time.timeScale/Time.deltaTime; 
+		accum    += Time.timeScale/Time.unscaledDeltaTime; 
 		++numberOfFrames;
 
 		// Interval ended - update GUI text and start new interval 

@@ -17,6 +17,13 @@ public class DebugAndMenuTests : TestBase
 			StandIn.Frame(0.02f);
 		Assert.Equal("50.00 FPS : 30.00 Avg FPS", text.text);
 		Assert.Equal(Color.green, text.material.color);
+		Time.timeScale = 0;
+		Frames(125, 0.02f);
+		Assert.Equal("0.00 FPS : 15.00 Avg FPS", text.text);
+		Time.timeScale = 1;
+		Frames(120, 0.02f);
+		Assert.StartsWith("50.00 FPS : ", text.text);
+		Assert.DoesNotContain("NaN", text.text);
 	}
 
 	[Fact]
