@@ -10,8 +10,7 @@ public class AudioSyncWithPS : MonoBehaviour {
 		if ( particleSystem != null && audioSource != null ) {
 			float pitch = Random.Range( -2.5f, 2.5f );
 			audioSource.pitch = pitch;
-			// The sound waits twice the effect's start delay, so 0.5 s gives 1 s.
-			audioSource.PlayDelayed( particleSystem.startDelay * 2 );
+			audioSource.PlayDelayed( particleSystem.startDelay );
 		}
 	}
 }

@@ -238,8 +238,8 @@ public abstract class PerceptionController : MonoBehaviour
     void Awake()
     {
         OnAwake();
-        // Set after OnAwake so the first OnEnable, which Unity runs right after Awake, does not
-        // start a second evaluation loop alongside the one OnAwake started.
+        // Set after OnAwake; the first OnEnable, which Unity runs right after Awake, then restarts
+        // the evaluation loop that OnAwake started, so only one runs.
         mInitialized = true;
     }
     #region protected virtual methods
@@ -266,13 +266,13 @@ public abstract class PerceptionController : MonoBehaviour
     {
         if (mInitialized)
         {
-            // Stops by name, which only affects coroutines started by string; the delayed start
-            // here is started from an IEnumerator.
-            StopCoroutine("StartEvaluate");
+            // Stops by name the delayed start and the loop, both started by name, so one
+            // evaluation loop runs after each enable.
+            StopCoroutine("EvaluateDelayed");
             StopCoroutine("Evaluate");
             // A random 0 to 1 second start offset spreads the evaluations of many planes across
             // frames.
-            StartCoroutine(EvaluateDelayed(Random.Range(0.0f, 1.0f)));
+            StartCoroutine("EvaluateDelayed", Random.Range(0.0f, 1.0f));
         }
     }
 
@@ -367,10 +367,8 @@ public abstract class PerceptionController : MonoBehaviour
                 MonoBehaviour observable = mObservableList[i];
                 ObservableVisibilitySensor(observable);
                 ObservableObservationSensor(observable);
-                // Runs once per observable, so its events and state checks repeat that many times
-                // per tick, and not at all when the list is empty.
-                EnvironmentObservationSensor();
             }
+            EnvironmentObservationSensor();
             OnEvaluate();
             yield return new WaitForSeconds(mPerceptionUpdateInterval);
         }
@@ -390,7 +388,7 @@ public abstract class PerceptionController : MonoBehaviour
         InitializeEvents();
         // Subclasses that override OnAwake must call the base before relying on events being
         // registered.
-        StartCoroutine(EvaluateDelayed(Random.Range(0.0f, 1.0f)));
+        StartCoroutine("EvaluateDelayed", Random.Range(0.0f, 1.0f));
     }
 
     protected virtual void OnEvaluate()

@@ -87,7 +87,7 @@ public class PlaneController : U.MonoBehaviour
 		}
 		
 		/// <summary>
-		/// Input in [0, 1] scales mRotationRange.y; e.g. range (-20, 30) and input 0.5 gives 15
+		/// Input in [-1, 1] scales mRotationRange.y; e.g. range (-20, 30) and input 0.5 gives 15
 		/// degrees. The clamp keeps the result inside range.x and range.y.
 		/// </summary>
 		public void Update(float inputNormalized)
@@ -464,11 +464,11 @@ public class PlaneController : U.MonoBehaviour
 		// FlapController animation
 		if(CompareTag("Player"))
 		{
-			// Each frame's angle is divided by its per-frame maximum to give [0, 1]; negative
-			// turns clamp to 0, so flaps react to one direction only.
-			float roll_norm = U.Mathf.Clamp(roll/ (mRollSpeed* U.Time.deltaTime), 0.0f, 1.0f);   
-            float yaw_norm = U.Mathf.Clamp(yaw/ (mYawSpeed* U.Time.deltaTime), 0.0f, 1.0f);    
-            float pitch_norm = U.Mathf.Clamp(pitch/ (mPitchSpeed* U.Time.deltaTime), 0.0f, 1.0f);          
+			// Each frame's angle is divided by its per-frame maximum to give [-1, 1], so flaps
+			// react to both directions.
+			float roll_norm = U.Mathf.Clamp(roll/ (mRollSpeed* U.Time.deltaTime), -1.0f, 1.0f);   
+            float yaw_norm = U.Mathf.Clamp(yaw/ (mYawSpeed* U.Time.deltaTime), -1.0f, 1.0f);    
+            float pitch_norm = U.Mathf.Clamp(pitch/ (mPitchSpeed* U.Time.deltaTime), -1.0f, 1.0f);          
             
             UpdateFlaps(roll_norm, yaw_norm, pitch_norm, brakeCondition);
             UpdateEffects(pitch_norm, accelerateCondition);

@@ -28,7 +28,10 @@ public class TessellationWireframeController : MonoBehaviour
 	/// Also starts as Enabled, matching the saved full height.
 	/// </summary>
 	eState mCurrentTessellationHeightState;
-	eState mCurrentTessellationState = eState.Disabled;
+	/// <summary>
+	/// Also starts as Enabled, matching the saved tessellation, the upper end of each amount.
+	/// </summary>
+	eState mCurrentTessellationState = eState.Enabled;
 
 	public float mTransitionSpeed = 4.0f;
 

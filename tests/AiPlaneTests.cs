@@ -19,6 +19,19 @@ public class AiPlaneTests : TestBase
 		return npc.GetComponent<AIPlaneController>();
 	}
 
+	// Damage raises one DamagedEvent per evaluation, so the count shows how many evaluations ran.
+	private static int DamagedEventsIn(AIPlaneController ai, int frames)
+	{
+		int count = 0;
+		PerceptionController.PerceptionEventHandler counter = () => ++count;
+		ai.Perception.EventsDictionary[PerceptionPlaneController.PlaneEventIds.DamagedEvent].Add(counter);
+		ai.Perception.Knowledge.Damaged = true;
+		Frames(frames);
+		ai.Perception.Knowledge.Damaged = false;
+		ai.Perception.EventsDictionary[PerceptionPlaneController.PlaneEventIds.DamagedEvent].Remove(counter);
+		return count;
+	}
+
 	[Fact]
 	public void NpcFollowsThePathKeepsItsDistanceAndStopsSteeringWhenCrashed()
 	{
@@ -33,6 +46,13 @@ public class AiPlaneTests : TestBase
 		Frames(10);
 		Assert.True(ai.PathNavigator.DistanceTraveled > travelled);
 		Assert.Equal(1, ai.Perception.Knowledge.ObservableCount);
+		// One evaluation per 0.2 s interval, which spans two or three 0.1 s frames as float time
+		// adds up; still one after a disable and enable.
+		Assert.InRange(DamagedEventsIn(ai, 20), 6, 10);
+		ai.Perception.enabled = false;
+		ai.Perception.enabled = true;
+		Frames(10);
+		Assert.InRange(DamagedEventsIn(ai, 20), 6, 10);
 
 		blocker.transform.position = plane.transform.position + plane.transform.forward * 10.0f;
 		Frames(5);
@@ -68,6 +88,20 @@ public class AiPlaneTests : TestBase
 		Frames(10);
 		Assert.True(plane.CurrentSpeed > speed + 0.5f);
 		Assert.DoesNotContain(StandIn.Log, line => line.StartsWith("Exception"));
+
+		// A lone NPC, with no plane to observe, still evaluates and senses its path clear.
+		StandIn.Reset();
+		Scenes.MainCamera();
+		Scenes.StraightPath(0, 1000, 2000);
+		Scenes.PlaneManager();
+		GameObject lone = Scenes.Plane("Aircraft01AI", "Npc");
+		lone.SetActive(true);
+		ai = lone.GetComponent<AIPlaneController>();
+		Frames(12);
+		ai.Perception.Knowledge.PathObstructed = true;
+		Frames(3);
+		Assert.False(ai.Perception.Knowledge.PathObstructed);
+		Assert.InRange(DamagedEventsIn(ai, 20), 6, 10);
 	}
 
 	[Fact]

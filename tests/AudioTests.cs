@@ -83,5 +83,8 @@ public class AudioTests : TestBase
 		burst.SetActive(true);
 		Assert.True(burstSource.isPlaying);
 		Assert.InRange(burstSource.pitch, -2.5f, 2.5f);
+		// The sound starts with the particles, after the effect's 0.5 s start delay.
+		Frames(3, 0.25f);
+		Assert.Equal(0.25f, burstSource.time, 3);
 	}
 }

@@ -26,10 +26,19 @@ public class FlightTests : TestBase
 		Assert.Equal(expected + plane.mAcceleration * FrameSeconds - 2 * plane.mBrake * FrameSeconds, plane.CurrentSpeed, 3);
 		StandIn.SetButton("Brake", false);
 
+		var flap = new PlaneController.Flap { mBoneName = "Aileron", mRotationAxis = Vector3.forward, mRotationRange = new Vector2(-20, 30) };
+		Scenes.Child(plane.gameObject, "Aileron");
+		plane.mFlapControllers = new[] { new PlaneController.FlapController { mType = PlaneController.FlapController.eFunctionType.kRoll, mFlaps = new[] { flap } } };
+		plane.mFlapControllers[0].Initialize(plane.transform);
 		StandIn.SetAxis("Horizontal", 1.0f);
 		Frames(10);
 		Assert.True(plane.CurrentRollAngle < -5.0f);
 		Assert.True(plane.transform.eulerAngles.y > 0.01f && plane.transform.eulerAngles.y < 180.0f);
+		// The flap turns toward range.x for one roll direction and range.y for the other.
+		Assert.True(flap.mBoneTransform.localRotation.z < -0.05f);
+		StandIn.SetAxis("Horizontal", -1.0f);
+		Frames(20);
+		Assert.True(flap.mBoneTransform.localRotation.z > 0.05f);
 		StandIn.SetAxis("Horizontal", 0.0f);
 
 		StandIn.SetAxis("Vertical", 1.0f);

@@ -141,6 +141,15 @@ public class RenderingTests : TestBase
 		StandIn.SetKey(KeyCode.C, false);
 		StandIn.Frame(FrameSeconds);
 		Assert.Equal(0.6f, wire.GetFloat("_ColorToTextureThreshold"), 4);
+		// The first E eases the saved tessellation down to 1, the second back up.
+		foreach (float tessellation in new[] { 1.0f, 8.0f })
+		{
+			StandIn.SetKey(KeyCode.E, true);
+			StandIn.Frame(FrameSeconds);
+			StandIn.SetKey(KeyCode.E, false);
+			Frames(4);
+			Assert.Equal(tessellation, wire.GetFloat("_Tessellation"));
+		}
 
 		var tinted = new Material();
 		tinted.SetColor("_TintColor", Color.cyan);

@@ -14,12 +14,16 @@ namespace UnityEngine
 		public bool loop;
 		public bool ignoreListenerVolume;
 		private bool mPlaying;
+		private float mStartTime;
 
 		public bool isPlaying { get { return mPlaying; } }
 
-		public void Play() { mPlaying = true; }
+		// The playback position: 0 until a delayed start has passed, then the time since it.
+		public float time { get { return mPlaying ? Mathf.Max(0.0f, Time.time - mStartTime) : 0.0f; } }
 
-		public void PlayDelayed(float delay) { mPlaying = true; }
+		public void Play() { PlayDelayed(0.0f); }
+
+		public void PlayDelayed(float delay) { mPlaying = true; mStartTime = Time.time + delay; }
 
 		public void PlayOneShot(AudioClip oneShot, float volumeScale = 1.0f) { mPlaying = true; }
 
