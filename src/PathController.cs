@@ -158,9 +158,8 @@ public class PathController : MonoBehaviour
         private void UpdateSamples()
         {
             // One sample per 20 units of length. For example, length 130 gives 6 samples. Curves
-            // shorter than 20 give 0 samples and the writes below fail, so UpdateLength must run
-            // first.
-            mSampleSize = (int)(mLength / 20.0f);
+            // shorter than 40 keep the two pinned ends, so UpdateLength must run first.
+            mSampleSize = Mathf.Max(2, (int)(mLength / 20.0f));
             mSSample = new float[mSampleSize];
             mTSample = new float[mSampleSize];
             mTsSlope = new float[mSampleSize];

@@ -8,7 +8,7 @@ public class PathNavigator : MonoBehaviour
     /// </summary>
     float mTargetPositionDistance = 100;
     /// <summary>
-    /// A plane farther than this from the curve point counts as off the curve. It is compared
+    /// A plane farther than this from the curve point on XZ counts as off the curve. It is compared
     /// squared, so 300 allows a 90000 squared distance.
     /// </summary>
     float mPositionToPointDistanceMax = 300;
@@ -251,8 +251,8 @@ public class PathNavigator : MonoBehaviour
 
         point = curve.Evaluate(lengthPercent);
 
-        //Is position too far from curve?
-        if((point - planePosition).sqrMagnitude > positionToPointDistanceMax * positionToPointDistanceMax)
+        //Is position too far from curve? Measured on XZ too, so the curve's height is ignored.
+        if((new Vector3(point.x, 0, point.z) - planePosition).sqrMagnitude > positionToPointDistanceMax * positionToPointDistanceMax)
         {
             point = Vector3.zero;
             return false;

@@ -247,8 +247,7 @@ public class PerceptionPlaneController : PerceptionController
         }
 
         /// <summary>
-        /// The first entry is taken as the starting minimum even when it is not visible, and true
-        /// is returned even if no entry is visible.
+        /// Only visible entries count; false is returned when no entry is visible.
         /// </summary>
         public bool GetClosestObserbableData(out ObservablePlaneData observable)
         {
@@ -259,6 +258,10 @@ public class PerceptionPlaneController : PerceptionController
             }
             ObservablePlaneData minObservable;
             GetObservableDataAtIndex(0, out minObservable);
+            if (!minObservable.Visible)
+            {
+                minObservable = null;
+            }
             for (int i = 1; i < ObservableCount; ++i)
             {
                 ObservablePlaneData targetObservable;
@@ -268,14 +271,14 @@ public class PerceptionPlaneController : PerceptionController
                     {
                         continue;
                     }
-                    if (targetObservable.Distance < minObservable.Distance)
+                    if (minObservable == null || targetObservable.Distance < minObservable.Distance)
                     {
                         minObservable = targetObservable;
                     }
                 }
             }
             observable = minObservable;
-            return true;
+            return minObservable != null;
         }
         #endregion
     }

@@ -71,7 +71,8 @@ public class PlaneCollisionController : MonoBehaviour
         mPlaneGoDamage2 = Helpers.FindGameObject(mPlaneGoDamage2Name, transform, true);
         mPlaneGoDestroyed = Helpers.FindGameObject(mPlaneGoDestroyedName, transform, true);
         mPlaneGoMainBodyDebris = Helpers.FindGameObject(mPlaneGoMainBodyDebrisName, transform, true);
-        // With no model for a damage level, the intact plane model is used for that level instead.
+        // With no model for a damage level, the intact plane model is used for that level instead,
+        // so SetDamageState switches the shown model on after hiding the others.
         mPlaneGoDamage1 = mPlaneGoDamage1 == null ? mPlaneGo : mPlaneGoDamage1;
         mPlaneGoDamage2 = mPlaneGoDamage2 == null ? mPlaneGo : mPlaneGoDamage2;
 
@@ -113,10 +114,10 @@ public class PlaneCollisionController : MonoBehaviour
         {
 			case eDamageState.kNoDamage:
 				{
-					mPlaneGo.SetActive(true);
 					mPlaneGoDamage1.SetActive(false);
 					mPlaneGoDamage2.SetActive(false);
 					mPlaneGoDestroyed.SetActive(false);
+					mPlaneGo.SetActive(true);
 
                     if (OnNoDamageListener != null)
                     {
@@ -143,9 +144,9 @@ public class PlaneCollisionController : MonoBehaviour
 			case eDamageState.kDamageLow:
 				{
 					mPlaneGo.SetActive(false);
-					mPlaneGoDamage1.SetActive(true);
 					mPlaneGoDamage2.SetActive(false);
 					mPlaneGoDestroyed.SetActive(false);
+					mPlaneGoDamage1.SetActive(true);
 
 					SendMessage("DamagedMessage");
 				}
@@ -155,8 +156,8 @@ public class PlaneCollisionController : MonoBehaviour
 				{
 					mPlaneGo.SetActive(false);
 					mPlaneGoDamage1.SetActive(false);
-					mPlaneGoDamage2.SetActive(true);
 					mPlaneGoDestroyed.SetActive(false);
+					mPlaneGoDamage2.SetActive(true);
 
                     if (OnHighDamageListener != null)
                     {

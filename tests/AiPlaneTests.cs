@@ -62,11 +62,17 @@ public class AiPlaneTests : TestBase
 		Frames(5);
 		Assert.True(ai.Perception.IsSafeDistanceFromObservables());
 		Assert.Equal(Vector3.zero, ai.PathNavigator.Offset);
+		// Out of sight, the blocker is no closest plane, whatever distance was last seen.
+		PerceptionPlaneController.KnowledgePlaneData.ObservablePlaneData nearest;
+		Assert.False(ai.Perception.Knowledge.GetClosestObserbableData(out nearest));
 
-		// Just after a sensor tick, the sensor hits an obstacle: the NPC swerves to pass it, and comes
-		// back to the path when the next tick finds the path clear.
+		// Just after a sensor tick, the sensor hits the blocker, seen 15 units ahead: the NPC swerves
+		// to pass it, and comes back to the path when the next tick finds the path clear.
 		ai.Perception.Knowledge.PathObstructed = true;
 		for (int i = 0; i < 10 && ai.Perception.Knowledge.PathObstructed; ++i) StandIn.Frame(FrameSeconds);
+		ai.Perception.Knowledge.GetObservableDataAtIndex(0, out nearest);
+		nearest.Visible = true;
+		nearest.Distance = 15.0f;
 		ai.Perception.Knowledge.PathObstructed = true;
 		ai.Perception.TriggerEvent(PerceptionPlaneController.PlaneEventIds.PathObstructedEvent);
 		Frames(2, 0.05f);

@@ -221,6 +221,18 @@ public class FlightTests : TestBase
 		repair.SendMessage("OnTriggerEnter", player);
 		Assert.True(Helpers.FindTransform("Body", plane.transform).gameObject.activeSelf);
 		Assert.False(Helpers.FindTransform("BodyDamaged1", plane.transform).gameObject.activeSelf);
+
+		// A plane with no damage models shows its intact model when damaged and when repaired.
+		GameObject plain = Scenes.Plane("Aircraft02AI", "Npc");
+		PlaneCollisionController plainCollisions = plain.GetComponent<PlaneCollisionController>();
+		plainCollisions.mPlaneGoDamage1Name = plainCollisions.mPlaneGoDamage2Name = "";
+		plain.SetActive(true);
+		plainCollisions.SendMessage("OnCollisionEnter", new Collision(other, plain.transform.position, Vector3.zero));
+		Assert.True(Helpers.FindTransform("Body", plain.transform).gameObject.activeSelf);
+		repair = Make<PickableController>("Repair2");
+		repair.mType = PickableController.eType.kRepairPickUp;
+		repair.SendMessage("OnTriggerEnter", plain.GetComponent<Collider>());
+		Assert.True(Helpers.FindTransform("Body", plain.transform).gameObject.activeSelf);
 	}
 
 	[Fact]

@@ -28,6 +28,11 @@ public class PathTests : TestBase
 		Assert.Equal(350.0f, navigator.DistanceTraveled, 2);
 		Assert.Equal(350.0f, navigator.CurrentPosition.z, 2);
 		Assert.Equal(450.0f, navigator.TargetPosition.z, 2);
+
+		// Curves under 40 units long keep both ends in their sample table.
+		PathController shortPath = Scenes.StraightPath(0, 15, 45);
+		Near(new Vector3(0, 0, 7.5f), shortPath.GetCurve(0).Evaluate(0.5f));
+		Near(new Vector3(0, 0, 30), shortPath.GetCurve(1).Evaluate(0.5f));
 	}
 
 	[Fact]
@@ -45,5 +50,17 @@ public class PathTests : TestBase
 		Assert.False(navigator.PointOnPath(new Vector3(0, 0, -50), 0, out point));
 		Assert.True(navigator.PointOnPath(new Vector3(0, 0, 100), 0, out point));
 		Assert.Equal(100.0f, navigator.DistanceTraveled, 2);
+
+		// A path laid 400 units up is found under the plane: height is ignored.
+		StandIn.Reset();
+		var high = new GameObject("Path");
+		high.SetActive(false);
+		high.tag = "Path";
+		high.AddComponent<PathController>().mCurves = new[] { new PathController.Bezier(new Vector3(0, 400, 0), new Vector3(0, 400, 300), new Vector3(0, 400, 100), new Vector3(0, 400, 200)) };
+		high.SetActive(true);
+		navigator = Make<PathNavigator>("Plane");
+		navigator.transform.position = new Vector3(0, 400, 100);
+		StandIn.Frame(FrameSeconds);
+		Near(new Vector3(0, 400, 100), navigator.CurrentPosition);
 	}
 }
