@@ -356,6 +356,17 @@ public class PlaneController : U.MonoBehaviour
 		// Only the player plane shows particle effects.
 		if(CompareTag("Player"))
 			EnableEffects(true);
+		
+		// A boost whose coroutine was stopped by switching the plane off ends here, as it would
+		// have at its own end.
+		if(mSpeedBoostEnabled && CompareTag("Player"))
+		{
+			U.Camera.main.GetComponent<CameraEffectsMgr>().SetColorShift(0.0f, 1.0f);
+			U.Camera.main.GetComponent<CameraEffectsMgr>().SetMotionBlur(0.0f, 1.0f);
+			U.Camera.main.GetComponent<CameraEffectsMgr>().SetVignette(0.0f, 1.0f);
+		}
+		mSpeedBoostMultiplier = 1.0f;
+		mSpeedBoostEnabled = false;
 	}
 	
 	void Initialize()
@@ -693,10 +704,9 @@ public class PlaneController : U.MonoBehaviour
     
     void SpeedBoostMessageDurationBased(float duration)
     {
-		// The coroutine was started from an IEnumerator, not by name, so stopping it by name may
-		// not stop it. An earlier boost can then end and clear the flag early.
+		// Started by name, so stopping it by name ends an earlier boost before the new one starts.
 		StopCoroutine("SpeedBoosterDurationBased");
-	    StartCoroutine(SpeedBoosterDurationBased(duration));
+	    StartCoroutine("SpeedBoosterDurationBased", duration);
     }
     
     IEnumerator SpeedBooster()
@@ -740,9 +750,9 @@ public class PlaneController : U.MonoBehaviour
 		
 		if(CompareTag("Player"))
 		{
-			// Compares the duration against half the speed multiplier to pick the short or long
-			// boost sound.
-			if(duration <= CollectableParams.SpeedBooster.mSpeedMultiplier/2)
+			// Compares the duration against half the pickup boost's duration to pick the short or
+			// long boost sound.
+			if(duration <= CollectableParams.SpeedBooster.mDuration/2)
 			{
 				mAudioManager.Stop(BoostActivationSoundShortName);
 				mAudioManager.Play(BoostActivationSoundShortName, false);

@@ -59,8 +59,8 @@ public class PlaneSpeedBoostGaugeController : U.MonoBehaviour
                 if(mSpeedBoostTimeLapsed <= mSpeedBoostTimeTotal)
                 {
                     // Drains 1/total of the gauge per second, so the meter empties over the boost
-                    // time.
-                    Deplete(U.Time.deltaTime/ mSpeedBoostTimeTotal); // Deplete
+                    // time; a boost shorter than the frame drains the whole gauge at once.
+                    Deplete(U.Mathf.Min(U.Time.deltaTime/ mSpeedBoostTimeTotal, 1.0f)); // Deplete
                     mSpeedBoostTimeLapsed += U.Time.deltaTime;
                 }
                 else

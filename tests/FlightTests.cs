@@ -180,6 +180,34 @@ public class FlightTests : TestBase
 		Assert.True(plane.IsSpeedBoostActive);
 		Frames(2);
 		Assert.False(plane.IsSpeedBoostActive);
+
+		// A charge too small to last one frame drains the gauge at once.
+		pickup.SendMessage("OnTriggerEnter", player);
+		Frames(2);
+		Assert.True(gauge.Meter > 0.0f);
+		gauge.Trigger();
+		StandIn.Frame(FrameSeconds);
+		Assert.Equal(0.0f, gauge.Meter);
+		Assert.DoesNotContain(StandIn.Log, line => line.Contains("out of range"));
+
+		// A second boost restarts the boost time: the first one's end does not cut it short.
+		Frames(2);
+		plane.SendMessage("SpeedBoostMessageDurationBased", 1.0f);
+		Frames(5);
+		plane.SendMessage("SpeedBoostMessageDurationBased", 1.0f);
+		Frames(8);
+		Assert.True(plane.IsSpeedBoostActive);
+		Frames(3);
+		Assert.False(plane.IsSpeedBoostActive);
+
+		// A plane switched off mid-boost comes back unboosted, and the camera effects fall.
+		plane.SendMessage("SpeedBoostMessageDurationBased", 1.0f);
+		Frames(5);
+		plane.gameObject.SetActive(false);
+		plane.gameObject.SetActive(true);
+		Assert.False(plane.IsSpeedBoostActive);
+		Frames(12);
+		Assert.Equal(0.0f, effects.MotionBlur, 3);
 	}
 
 	[Fact]
