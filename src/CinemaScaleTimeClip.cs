@@ -62,6 +62,8 @@ public class CinemaScaleTimeClip : CinemaClipBase
     protected override void OnAbortClip()
     {    
         base.OnAbortClip();
-
+        // An aborted clip restores the time scale and vignetting as its end would.
+        Time.timeScale = mTimeScaleOnStart;
+        Camera.main.SendMessage("DisableVignetting");
     }
 }

@@ -111,6 +111,7 @@ public class EffectInstanceManager : MonoBehaviour, IActivateableEffect
                 if (mAttachEffectsToPoints[i].mEffectTransform == null)
                 {
                     Debug.LogError("Effect not set in the AttachEffectsToPoints list!");
+                    continue;
                 }
                 Transform effectTransform = mAttachEffectsToPoints[i].mEffectTransform;
                 string attachPointName = mAttachEffectsToPoints[i].mAttachPointName;

@@ -183,10 +183,17 @@ public class EffectManager : MonoBehaviour
 			ed.EffectGo.transform.position = position;
 			ed.EffectGo.transform.rotation = rotation;
 				
-			ed.Effect.Activate( loop );
-			// The instance stays unparented afterwards. Only Emit on a record with an attach point
-			// re-parents it.
-			ed.Effect.Detach();
+			if( ed.Effect != null )
+			{
+				ed.Effect.Activate( loop );
+				// The instance stays unparented afterwards. Only Emit on a record with an attach
+				// point re-parents it.
+				ed.Effect.Detach();
+			}
+		}
+		else if( Child != null )
+		{
+			Child.EmitDetached( effect, position, rotation, loop );
 		}
 	}
 	
@@ -217,7 +224,8 @@ public class EffectManager : MonoBehaviour
 						ed.EffectGo.transform.rotation = er.AttachPoint.rotation;
 					else
 						ed.EffectGo.transform.rotation = Quaternion.identity;
-					ed.Effect.Detach();
+					if( ed.Effect != null )
+						ed.Effect.Detach();
 				}
 				else
 				{	
@@ -240,7 +248,7 @@ public class EffectManager : MonoBehaviour
 		}
 		else if( Child != null )
 		{
-			Child.Emit( effect );
+			Child.Emit( effect, loop );
 		}
 		else
 			Debug.LogError( "Effect with name " + effect + " not found!");
@@ -257,7 +265,8 @@ public class EffectManager : MonoBehaviour
 			for( int i = 0; i < er.EffectPool.Count; ++i )
 			{
 				EffectRecord.EffectData ed = er.EffectPool.Dequeue();
-				ed.Effect.Deactivate( clear );
+				if( ed.Effect != null )
+					ed.Effect.Deactivate( clear );
 				er.EffectPool.Enqueue( ed );
 			}
 		}
@@ -284,7 +293,8 @@ public class EffectManager : MonoBehaviour
 			{
 				EffectRecord.EffectData ed = er.EffectPool.Dequeue();
 				er.EffectPool.Enqueue( ed );
-				ed.Effect.Detach();
+				if( ed.Effect != null )
+					ed.Effect.Detach();
 			}
 		}
 	}

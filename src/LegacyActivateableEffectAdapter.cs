@@ -33,8 +33,10 @@ public class LegacyActivateableEffectAdapter : IActivateableEffect
 		{
 			for( int i = 0; i < mChildren.Length; ++i)
 			{
-				// Children are re-enabled before emitting. The root emitter's enabled flag is not
-				// touched.
+				// Children are re-enabled before emitting. The root emitter, also in the list, is
+				// skipped, so its enabled flag is not touched.
+				if( mChildren[i] == mLegacyParticleSystem )
+					continue;
 				mChildren[i].enabled = true;
 				mChildren[i].Emit();
 				

@@ -159,17 +159,17 @@ public class OceanBehaviourScript : MonoBehaviour {
 	/* Simulation Details */
 	private float m_TotalSimTime = 0;
 
-	// Use this for initialization
-	void Start () {
+	// Runs at each enable, as OnDisable releases what it makes.
+	void OnEnable () {
 		// CreateBuffers and CreateMaterials must run before the first Update and OnRenderObject,
 		// which use their results without checks.
-		Debug.Log ("Start() Called...");
+		Debug.Log ("OnEnable() Called...");
 		CreateMaterials ();
 		CreateFresnelTexture ();
 		CreateBuffers ();
 		CreateComputeShaders ();
 		CreateQuadMeshes ();  //	For Debug!
-		Debug.Log ("Start() Completed!");
+		Debug.Log ("OnEnable() Completed!");
 	}
 
 	void OnDisable () {
@@ -1031,6 +1031,9 @@ public class OceanBehaviourScript : MonoBehaviour {
 		DestroyImmediate (m_Vec2Material_0);
 		DestroyImmediate (m_Vec2Material_1);
 		DestroyImmediate (m_Vec2Material_2);
+		DestroyImmediate (m_Vec3Material_0);
+		DestroyImmediate (m_Vec3Material_1);
+		DestroyImmediate (m_FresnelTexture);
 	}
 
 	void ReleaseBuffers () {
@@ -1060,12 +1063,19 @@ public class OceanBehaviourScript : MonoBehaviour {
 	void ReleaseMeshes () {
 		Debug.Log ("Releasing meshes...");
 		if (m_OceanMesh != null) {
+			DestroyImmediate (m_OceanMesh);
 		}
 		if (m_QuadMesh_0 != null) {
+			DestroyImmediate (m_QuadMesh_0);
 		}
 		if (m_QuadMesh_1 != null) {
+			DestroyImmediate (m_QuadMesh_1);
 		}
 		if (m_QuadMesh_2 != null) {
+			DestroyImmediate (m_QuadMesh_2);
+		}
+		if (m_QuadMesh_3 != null) {
+			DestroyImmediate (m_QuadMesh_3);
 		}
 	}
 }

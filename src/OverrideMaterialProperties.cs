@@ -31,7 +31,7 @@ public class OverrideMaterialProperties : MonoBehaviour
                     // With a named target, cached materials whose name no longer matches get their
                     // original value back and leave the cache. This covers MaterialName being
                     // changed in the inspector.
-                    if (MaterialName != string.Empty)
+                    if (!string.IsNullOrEmpty(MaterialName))
                     {
                         // Iterate from the end so that we can safetly remove from the list
                         for (int i = mCachedMaterials.Count - 1; i >= 0; --i)
@@ -66,17 +66,15 @@ public class OverrideMaterialProperties : MonoBehaviour
 	{
 		public float Value;
 
-        private float mOriginalValue;
-        private bool mOriginalValueSaved = false;
+        private Dictionary<Material, float> mOriginalValues = new Dictionary<Material, float>();
 
         override protected void Apply(Material material)
         {
-            // Only the first material seen records the original value. Every cached material is
-            // later restored to that one value, even if its own value differed.
-            if (!mOriginalValueSaved)
+            // Each material records its own original value the first time it is seen, and is
+            // later restored to it.
+            if (!mOriginalValues.ContainsKey(material))
             {
-                mOriginalValue = material.GetFloat(PropertyName);
-                mOriginalValueSaved = true;
+                mOriginalValues[material] = material.GetFloat(PropertyName);
             }
 
 			material.SetFloat(PropertyName, Value);
@@ -90,10 +88,10 @@ public class OverrideMaterialProperties : MonoBehaviour
                 return;
             }
 
-            material.SetFloat(PropertyName, mOriginalValue);
+            material.SetFloat(PropertyName, mOriginalValues[material]);
             // The inspector value is reset to the original, so the next Apply writes the original
             // unless it is edited again.
-            Value = mOriginalValue;
+            Value = mOriginalValues[material];
             material = null;
         }
 	}
@@ -103,15 +101,13 @@ public class OverrideMaterialProperties : MonoBehaviour
 	{
 		public Vector4 Value;
 
-        private Vector4 mOriginalValue;
-        private bool mOriginalValueSaved = false;
+        private Dictionary<Material, Vector4> mOriginalValues = new Dictionary<Material, Vector4>();
 
 		override protected void Apply(Material material)
 		{
-            if (!mOriginalValueSaved)
+            if (!mOriginalValues.ContainsKey(material))
             {
-                mOriginalValue = material.GetVector(PropertyName);
-                mOriginalValueSaved = true;
+                mOriginalValues[material] = material.GetVector(PropertyName);
             }
 
             material.SetVector(PropertyName, Value);
@@ -125,8 +121,8 @@ public class OverrideMaterialProperties : MonoBehaviour
                 return;
             }
 
-            material.SetVector(PropertyName, mOriginalValue);
-            Value = mOriginalValue;
+            material.SetVector(PropertyName, mOriginalValues[material]);
+            Value = mOriginalValues[material];
             material = null;
         }
 	}
@@ -136,15 +132,13 @@ public class OverrideMaterialProperties : MonoBehaviour
 	{
 		public Color Value;
 
-        private Color mOriginalValue;
-        private bool mOriginalValueSaved = false;
+        private Dictionary<Material, Color> mOriginalValues = new Dictionary<Material, Color>();
 
 		override protected void Apply(Material material)
 		{
-            if (!mOriginalValueSaved)
+            if (!mOriginalValues.ContainsKey(material))
             {
-                mOriginalValue = material.GetColor(PropertyName);
-                mOriginalValueSaved = true;
+                mOriginalValues[material] = material.GetColor(PropertyName);
             }
 
             material.SetColor(PropertyName, Value);
@@ -158,8 +152,8 @@ public class OverrideMaterialProperties : MonoBehaviour
                 return;
             }
 
-            material.SetColor(PropertyName, mOriginalValue);
-            Value = mOriginalValue;
+            material.SetColor(PropertyName, mOriginalValues[material]);
+            Value = mOriginalValues[material];
             material = null;
         }
 	}
@@ -169,15 +163,13 @@ public class OverrideMaterialProperties : MonoBehaviour
 	{
 		public Texture Texture;
 		
-        private Texture mOriginalTexture;
-        private bool mOriginalTextureSaved = false;
+        private Dictionary<Material, Texture> mOriginalTextures = new Dictionary<Material, Texture>();
 
         override protected void Apply(Material material)
 		{
-            if (!mOriginalTextureSaved)
+            if (!mOriginalTextures.ContainsKey(material))
             {
-                mOriginalTexture = material.GetTexture(PropertyName);
-                mOriginalTextureSaved = true;
+                mOriginalTextures[material] = material.GetTexture(PropertyName);
             }
 
 			material.SetTexture(PropertyName, Texture);
@@ -191,8 +183,8 @@ public class OverrideMaterialProperties : MonoBehaviour
                 return;
             }
 
-            material.SetTexture(PropertyName, mOriginalTexture);
-            Texture = mOriginalTexture;
+            material.SetTexture(PropertyName, mOriginalTextures[material]);
+            Texture = mOriginalTextures[material];
             material = null;
         }
 	}

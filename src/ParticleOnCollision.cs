@@ -100,7 +100,7 @@ public class ParticleOnCollision : MonoBehaviour
         // The ray only reaches one collider radius.
         if (Physics.Raycast(this.transform.position + mSphereCollider.center, vel, out hitInfo, mSphereCollider.radius, mLayermask))
         {
-            if (mCollisionState == eCollisionState.kIdle)
+            if (mCollisionState == eCollisionState.kIdle || mCollisionState == eCollisionState.kExit)
             {
                 mCollisionState = eCollisionState.kEnter;
                 OnHitEnter(hitInfo);
@@ -197,9 +197,9 @@ public class ParticleOnCollision : MonoBehaviour
 				}
 				break;
 			case eEmissionRateType.kVelocityBased:
-				// The scale is 1 at rest and 0 at mMaxSpeed. It is not clamped, so speeds above
-				// mMaxSpeed give a negative result.
+				// The scale is 1 at rest and 0 at mMaxSpeed, and stays 0 above it.
 				float lerpFactorVelocity = (mMaxSpeed - GetComponent<Rigidbody>().velocity.magnitude) / mMaxSpeed;
+				lerpFactorVelocity = Mathf.Clamp(lerpFactorVelocity, 0.0f, 1.0f);
 				for (int iParticleSystem = 0; iParticleSystem < mParticleSystems.Length; ++iParticleSystem)
 				{
 					mParticleSystems[iParticleSystem].emissionRate = lerpFactorVelocity * mParticleSystemsEmissionRate[iParticleSystem];
@@ -230,6 +230,7 @@ public class ParticleOnCollision : MonoBehaviour
 				break;
 			case eLifetimeType.kVelocityBased:
 				float lerpFactorVelocity = (mMaxSpeed - GetComponent<Rigidbody>().velocity.magnitude) / mMaxSpeed;
+				lerpFactorVelocity = Mathf.Clamp(lerpFactorVelocity, 0.0f, 1.0f);
 				for (int iParticleSystem = 0; iParticleSystem < mParticleSystems.Length; ++iParticleSystem)
 				{
 					mParticleSystems[iParticleSystem].startLifetime = lerpFactorVelocity * mParticleSystemsStartLifetime[iParticleSystem];

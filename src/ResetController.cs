@@ -12,6 +12,6 @@ public class ResetController : MonoBehaviour
     /// </summary>
     void Reset()
     {
-        Destroy(gameObject);
+        DestroyImmediate(gameObject);
     }
 }

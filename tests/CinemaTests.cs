@@ -72,6 +72,14 @@ public class CinemaTests : TestBase
 		Frames(70);
 		Assert.False(CinemaManager.IsCinemaPlaying);
 		Assert.Empty(cinema.GetComponentsInChildren<GUITexture>());
+
+		// Aborted halfway, as the menus do, the cinema gives back normal time and no vignette.
+		trigger.SendMessage("OnTriggerEnter", Make<Collider>("Player"));
+		Frames(10);
+		Assert.True(Time.timeScale < 1.0f && effects.VignetteEnabled);
+		CinemaManager.Reset();
+		Assert.Equal(1.0f, Time.timeScale);
+		Assert.False(effects.VignetteEnabled);
 	}
 
 	[Fact]

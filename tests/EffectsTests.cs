@@ -56,6 +56,7 @@ public class EffectsTests : TestBase
 		EffectManager child = Make<EffectManager>("Child");
 		child.Effects = new[]
 		{
+			new EffectRecord { Name = "Bare", EffectGoPrefab = new GameObject("BareFx"), AttachPointName = "Child", DetachFromPointAtEmit = true },
 			new EffectRecord { Name = "Smoke", EffectGoPrefab = ShurikenPrefab("SmokeFx"), AttachPointName = "" },
 			new EffectRecord { Name = "Broken", AttachPointName = "" },
 			new EffectRecord { Name = "Spark", EffectGoPrefab = ShurikenPrefab("SparkFx"), NumEffectsInPool = -1, AttachPointName = "" },
@@ -78,14 +79,20 @@ public class EffectsTests : TestBase
 		Assert.Contains("Error: Effect with name Broken not found!", StandIn.Log);
 		Assert.False(parent.GetEffectGo("Hit").GetComponent<ParticleSystem>().isStopped);
 
-		parent.Emit("Smoke");
+		parent.Emit("Smoke", true);
 		Assert.False(child.GetEffectGo("Smoke").GetComponent<ParticleSystem>().isStopped);
+		Assert.True(child.GetEffectGo("Smoke").GetComponent<ParticleSystem>().loop);
 		child.Stop("Smoke");
 		parent.Emit("Nothing");
 		Assert.Contains("Error: Effect with name Nothing not found!", StandIn.Log);
 
 		child.EmitDetached("Smoke", new Vector3(1, 2, 3), Quaternion.identity);
 		Assert.Equal(new Vector3(1, 2, 3), child.GetEffectGo("Smoke").transform.position);
+
+		// A prefab with no effect component is pooled, stopped and emitted to detach without failing.
+		Assert.Contains(StandIn.Log, line => line.Contains("IActivateable Effect component not found for effect gameobject BareFx"));
+		child.Emit("Bare");
+		Assert.DoesNotContain(StandIn.Log, line => line.StartsWith("Exception"));
 
 		parent.enabled = false;
 		Assert.True(parent.GetEffectGo("Hit").GetComponent<ParticleSystem>().isStopped);

@@ -58,12 +58,14 @@ public class RenderingTests : TestBase
 		var metal = new Material { name = "Metal" };
 		metal.SetFloat("_Shine", 0.7f);
 		metal.SetColor("_Tint", Color.red);
+		glass.SetFloat("_Gloss", 0.3f);
+		metal.SetFloat("_Gloss", 0.6f);
 		Rendered("Window", glass);
 		Rendered("Hull", metal);
 		var go = new GameObject("Overrides");
 		go.SetActive(false);
 		OverrideMaterialProperties overrides = go.AddComponent<OverrideMaterialProperties>();
-		overrides.FloatProperties = new[] { new OverrideMaterialProperties.FloatProperty { MaterialName = "Glass", PropertyName = "_Shine", Value = 1.0f } };
+		overrides.FloatProperties = new[] { new OverrideMaterialProperties.FloatProperty { MaterialName = "Glass", PropertyName = "_Shine", Value = 1.0f }, new OverrideMaterialProperties.FloatProperty { MaterialName = "", PropertyName = "_Gloss", Value = 1.0f } };
 		overrides.VectorProperties = new OverrideMaterialProperties.VectorProperty[0];
 		overrides.ColorProperties = new[] { new OverrideMaterialProperties.ColorProperty { MaterialName = "", PropertyName = "_Tint", Value = Color.green } };
 		overrides.TextureProperties = new OverrideMaterialProperties.TextureProperty[0];
@@ -77,6 +79,9 @@ public class RenderingTests : TestBase
 		StandIn.Frame(FrameSeconds);
 		Assert.Equal(0.2f, glass.GetFloat("_Shine"));
 		Assert.Equal(Color.red, metal.GetColor("_Tint"));
+		// An override of every material gives each one back its own value.
+		Assert.Equal(0.3f, glass.GetFloat("_Gloss"));
+		Assert.Equal(0.6f, metal.GetFloat("_Gloss"));
 
 		var source = new Material();
 		source.SetColor("_Color", Color.yellow);
@@ -176,7 +181,7 @@ public class RenderingTests : TestBase
 		go.SetActive(true);
 		StandIn.Frame(FrameSeconds);
 
-		Assert.Contains("Start() Completed!", StandIn.Log);
+		Assert.Contains("OnEnable() Completed!", StandIn.Log);
 		Material material = Graphics.mDrawnMeshes.Single().Value;
 		Assert.Equal(512.0f, material.GetFloat("DataWidth"));
 		Assert.Equal(128.0f, material.GetFloat("PatchWidth"));
@@ -194,6 +199,15 @@ public class RenderingTests : TestBase
 		Assert.Equal(2, ocean.m_ShaderSpectrum.mDispatches);
 		Assert.Equal(10, ocean.m_ShaderFFT_01.mDispatches);
 		Assert.Equal(2, ocean.m_ShaderNormals.mDispatches);
+
+		// Switched off and on again, it makes its materials and buffers anew and draws with them.
+		ocean.enabled = false;
+		Assert.True(material.mDestroyed && displacement.mReleased);
+		ocean.enabled = true;
+		StandIn.Frame(FrameSeconds);
+		material = Graphics.mDrawnMeshes.Single().Value;
+		displacement = material.GetBuffer("DisplaceData");
+		Assert.False(material.mDestroyed || displacement.mReleased);
 
 		// A device without compute shaders switches the ocean off at its next render.
 		StandIn.ComputeShadersSupported = false;
