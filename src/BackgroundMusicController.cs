@@ -31,7 +31,9 @@ public class BackgroundMusicController : MonoBehaviour {
     }
 
     void OnDestroy() {
-        Options.Instance.BackgroundMusic = null;
+        if ( Options.Instance ) {
+            Options.Instance.BackgroundMusic = null;
+        }
         mInstance = null;
     }
 

@@ -20,9 +20,10 @@ public class UICenterOnSelect : MonoBehaviour
 	    	// Negating the item's panel-space position gives the offset that centers it.
 	    	Vector3 v = -p.cachedTransform.InverseTransformPoint(transform.position);
 
-	    	// Axes the scroll view cannot move keep their current position.
-	    	if (!sv.canMoveHorizontally) v.x = p.cachedTransform.localPosition.x;
-	    	if (!sv.canMoveVertically) v.y = p.cachedTransform.localPosition.y;
+	    	// Axes the scroll view cannot move keep their current position; with no scroll view
+	    	// both axes centre.
+	    	if (sv != null && !sv.canMoveHorizontally) v.x = p.cachedTransform.localPosition.x;
+	    	if (sv != null && !sv.canMoveVertically) v.y = p.cachedTransform.localPosition.y;
 
 			SpringPanel.Begin(p.cachedGameObject, v, 6f);
 		}

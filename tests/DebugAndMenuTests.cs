@@ -96,6 +96,15 @@ public class DebugAndMenuTests : TestBase
 		UICamera.selectedObject = item;
 		Frames(30);
 		Near(new Vector3(0, 120, 0), panel.transform.localPosition);
+		// Without a scroll view, the clipped panel centres the item on both axes.
+		UIPanel plain = Make<UIPanel>("Plain");
+		plain.clipping = UIDrawCall.Clipping.SoftClip;
+		GameObject entry = Scenes.Child(plain.gameObject, "Entry");
+		entry.transform.localPosition = new Vector3(40, -120, 0);
+		entry.AddComponent<UICenterOnSelect>();
+		UICamera.selectedObject = entry;
+		Frames(30);
+		Near(new Vector3(-40, 120, 0), plain.transform.localPosition);
 
 		// Each centring brings the chosen item to the centre, on the scroll view's free axis only.
 		UIPanel grid = Make<UIPanel>("Grid");
