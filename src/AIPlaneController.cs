@@ -94,7 +94,7 @@ public class AIPlaneController : AIController
 																				new Sequence("Is path obstructed", BehaviorTreeController,
 																							 false,
 																							 new Behavior[]{
-																								new Condition("Path clear condition", Perception.IsPathObstucted, eStatus.kSuccess),
+																								new Condition("Path clear condition", Perception.IsPathObstructed, eStatus.kSuccess),
 																								new Condition("Headed for collision", Perception.IsHeadedForCollision, eStatus.kFailure),
 																								new Parallel("Path clear parallel", BehaviorTreeController,
 																											 Parallel.eFailurePolicy.kOneFail, 
@@ -260,7 +260,7 @@ public class AIPlaneController : AIController
 		
 		
 		Vector3 currentVsTargetCross = Vector3.Cross(currentDirection, targetPathDirection);
-		// Gives -1, 0 or 1. The same sign test is used at line 252 for the side of the path point.
+		// Gives -1, 0 or 1. The same sign test is used just below for the side of the path point.
 		float upAngle = currentVsTargetCross.y < 0 ? -1 : (currentVsTargetCross.y > 0 ? 1 : 0);
 		
 		Vector3 relativeCurrentPathToPosition = Vector3.Cross(currentDirection, currentPathToCurrentPositionDir);
@@ -363,7 +363,7 @@ public class AIPlaneController : AIController
 	
 	#endregion
 	
-    #region BehaviorMessageEnums
+    #region BehaviorMessagesAndEventListeners
 	
     public void ResetMessage()
     {
@@ -779,12 +779,12 @@ public class AIPlaneController : AIController
 		{	
 			base.Update();
 			
-			Vector3 frontPosition = Controller.transform.position;
+			Vector3 startPosition = Controller.transform.position;
 			// Checks a line ahead whose length is the held speed, so a speed of 50 checks 50
 			// units. Any hit ends the node with failure.
-			Vector3 backPosition = Controller.transform.position + (Controller.transform.forward * mMaintainSpeed);
+			Vector3 endPosition = Controller.transform.position + (Controller.transform.forward * mMaintainSpeed);
 			
-			if(Physics.Linecast(frontPosition, backPosition))
+			if(Physics.Linecast(startPosition, endPosition))
 			{
 				Status = eStatus.kFailure;
 				return;
@@ -964,12 +964,12 @@ public class AIPlaneController : AIController
 				
 				float sqrDistanceToSpeedBooster = distanceToSpeedBooster.sqrMagnitude;
 				
-				float angle = Vector3.Dot(distanceToSpeedBooster.normalized, Controller.transform.forward);
+				float angleCos = Vector3.Dot(distanceToSpeedBooster.normalized, Controller.transform.forward);
 				// Squared distances are compared against squared bounds to avoid a square root for
 				// each booster.
 				if(sqrDistanceToSpeedBooster >= minSpeedBoosterDistance * minSpeedBoosterDistance && sqrDistanceToSpeedBooster <= maxSpeedBoosterDistance * maxSpeedBoosterDistance)
 				{
-					if(angle > 0.5f && sqrDistanceToSpeedBooster < closestDistance)
+					if(angleCos > 0.5f && sqrDistanceToSpeedBooster < closestDistance)
 					{
 						closestSpeedBoosterIndex = cntr;
 						closestDistance = sqrDistanceToSpeedBooster;
@@ -1011,19 +1011,19 @@ public class AIPlaneController : AIController
 			}
 			
 			
-			GameObject closestSpeedBooster = mPickUps[mClosestPickUpIndex];
+			GameObject closestPickUp = mPickUps[mClosestPickUpIndex];
 			
-			// Set offsets so that plane meets speed boosters
-			float distanceToClosestSpeedBooster = (closestSpeedBooster.transform.position - Controller.PathNavigator.CurrentPosition).magnitude;
+			// Set offsets so that plane meets pick ups
+			float distanceToClosestPickUp = (closestPickUp.transform.position - Controller.PathNavigator.CurrentPosition).magnitude;
 			
 			Vector3 pointOnPath = Vector3.zero;
-			if(Controller.PathNavigator.PointOnPath(Controller.PathNavigator.CurrentPosition, distanceToClosestSpeedBooster, out pointOnPath) == false)
+			if(Controller.PathNavigator.PointOnPath(Controller.PathNavigator.CurrentPosition, distanceToClosestPickUp, out pointOnPath) == false)
 			{
 				Status = eStatus.kFailure;
 				return;
 			}
 			
-			Vector3 offset = closestSpeedBooster.transform.position - pointOnPath;
+			Vector3 offset = closestPickUp.transform.position - pointOnPath;
 			Controller.PathNavigator.Offset = offset;
 		}
 		
@@ -1031,31 +1031,31 @@ public class AIPlaneController : AIController
 		{	
 			base.Update();
 			
-			GameObject closestSpeedBooster = mPickUps[mClosestPickUpIndex];
+			GameObject closestPickUp = mPickUps[mClosestPickUpIndex];
 			
-			// Check to see if passed the booster.
-			Vector3 dirToTarget = (closestSpeedBooster.transform.position - Controller.transform.position).normalized;
+			// Check to see if passed the pick up.
+			Vector3 dirToTarget = (closestPickUp.transform.position - Controller.transform.position).normalized;
 			
 			
 			RaycastHit hitInfo;
 			Vector3 startPosition = Controller.transform.position;
 			// The sweep reaches one speed-length past the pickup, with a 10-unit sphere against
 			// terrain and water only. Any hit fails the node.
-			Vector3 endPosition = closestSpeedBooster.transform.position + (Controller.transform.forward * Controller.PlaneController.CurrentSpeed);
-			float min = (endPosition - startPosition).magnitude;
+			Vector3 endPosition = closestPickUp.transform.position + (Controller.transform.forward * Controller.PlaneController.CurrentSpeed);
+			float castDistance = (endPosition - startPosition).magnitude;
 			int layerMask = (1 << LayerMask.NameToLayer("Terrain")) +
 							(1 << LayerMask.NameToLayer("Water"));
 			
-			if(Physics.SphereCast(startPosition, 10.0f, Controller.transform.forward, out hitInfo, min, layerMask))
+			if(Physics.SphereCast(startPosition, 10.0f, Controller.transform.forward, out hitInfo, castDistance, layerMask))
 			{
 				Status = eStatus.kFailure;
 			}
 			else
 			{
-				float angle = Vector3.Dot(dirToTarget, Controller.transform.forward);
+				float angleCos = Vector3.Dot(dirToTarget, Controller.transform.forward);
 				// Passing 60 degrees off the nose counts as passed, a looser test than the
 				// booster's 90.
-				if(angle <= 0.5)
+				if(angleCos <= 0.5)
 				{
 					if(Controller.PlaneController.CurrentSpeed > Controller.PlaneController.mSpeedMax)
 					{
@@ -1097,7 +1097,7 @@ public class AIPlaneController : AIController
 			// boosters.
 			float minPickUpDistance = Controller.PlaneController.CurrentSpeed * 3.0f;
 			float maxPickUpDistance = Controller.PlaneController.CurrentSpeed * 6.0f;
-			// Determine which booster to go for next.
+			// Determine which pick up to go for next.
 			for(int cntr = 0; cntr < mPickUps.Length; cntr++)
 			{
 				GameObject currPickUp = mPickUps[cntr];
@@ -1106,10 +1106,10 @@ public class AIPlaneController : AIController
 				
 				float sqrDistanceToPickUp = distanceToPickUp.sqrMagnitude;
 				
-				float angle = Vector3.Dot(distanceToPickUp.normalized, Controller.transform.forward);
+				float angleCos = Vector3.Dot(distanceToPickUp.normalized, Controller.transform.forward);
 				if(sqrDistanceToPickUp >= minPickUpDistance * minPickUpDistance && sqrDistanceToPickUp <= maxPickUpDistance * maxPickUpDistance)
 				{
-					if(angle > 0.5f && sqrDistanceToPickUp < closestDistance)
+					if(angleCos > 0.5f && sqrDistanceToPickUp < closestDistance)
 					{
 						closestPickUpIndex = cntr;
 						closestDistance = sqrDistanceToPickUp;
@@ -1151,19 +1151,19 @@ public class AIPlaneController : AIController
 			}
 			
 			
-			GameObject closestSpeedBooster = mPickUps[mClosestPickUpIndex];
+			GameObject closestPickUp = mPickUps[mClosestPickUpIndex];
 			
-			// Set offsets so that plane meets speed boosters
-			float distanceToClosestSpeedBooster = (closestSpeedBooster.transform.position - Controller.PathNavigator.CurrentPosition).magnitude;
+			// Set offsets so that plane meets pick ups
+			float distanceToClosestPickUp = (closestPickUp.transform.position - Controller.PathNavigator.CurrentPosition).magnitude;
 			
 			Vector3 pointOnPath = Vector3.zero;
-			if(Controller.PathNavigator.PointOnPath(Controller.PathNavigator.CurrentPosition, distanceToClosestSpeedBooster, out pointOnPath) == false)
+			if(Controller.PathNavigator.PointOnPath(Controller.PathNavigator.CurrentPosition, distanceToClosestPickUp, out pointOnPath) == false)
 			{
 				Status = eStatus.kFailure;
 				return;
 			}
 			
-			Vector3 offset = closestSpeedBooster.transform.position - pointOnPath;
+			Vector3 offset = closestPickUp.transform.position - pointOnPath;
 			Controller.PathNavigator.Offset = offset;
 		}
 		
@@ -1171,27 +1171,27 @@ public class AIPlaneController : AIController
 		{	
 			base.Update();
 			
-			GameObject closestSpeedBooster = mPickUps[mClosestPickUpIndex];
+			GameObject closestPickUp = mPickUps[mClosestPickUpIndex];
 			
-			// Check to see if passed the booster.
-			Vector3 dirToTarget = (closestSpeedBooster.transform.position - Controller.transform.position).normalized;
+			// Check to see if passed the pick up.
+			Vector3 dirToTarget = (closestPickUp.transform.position - Controller.transform.position).normalized;
 			
 			
 			RaycastHit hitInfo;
 			Vector3 startPosition = Controller.transform.position;
-			Vector3 endPosition = closestSpeedBooster.transform.position + (Controller.transform.forward * Controller.PlaneController.CurrentSpeed);
-			float min = (endPosition - startPosition).magnitude;
+			Vector3 endPosition = closestPickUp.transform.position + (Controller.transform.forward * Controller.PlaneController.CurrentSpeed);
+			float castDistance = (endPosition - startPosition).magnitude;
 			int layerMask = (1 << LayerMask.NameToLayer("Terrain")) +
 							(1 << LayerMask.NameToLayer("Water"));
 			
-			if(Physics.SphereCast(startPosition, 10.0f, Controller.transform.forward, out hitInfo, min, layerMask))
+			if(Physics.SphereCast(startPosition, 10.0f, Controller.transform.forward, out hitInfo, castDistance, layerMask))
 			{
 				Status = eStatus.kFailure;
 			}
 			else
 			{
-				float angle = Vector3.Dot(dirToTarget, Controller.transform.forward);
-				if(angle <= 0.5)
+				float angleCos = Vector3.Dot(dirToTarget, Controller.transform.forward);
+				if(angleCos <= 0.5)
 				{
 					if(Controller.PlaneController.CurrentSpeed > Controller.PlaneController.mSpeedMax)
 					{
@@ -1232,7 +1232,7 @@ public class AIPlaneController : AIController
 			// Same window as speed pickups: 3 to 6 times current speed.
 			float minPickUpDistance = Controller.PlaneController.CurrentSpeed * 3.0f;
 			float maxPickUpDistance = Controller.PlaneController.CurrentSpeed * 6.0f;
-			// Determine which booster to go for next.
+			// Determine which pick up to go for next.
 			for(int cntr = 0; cntr < mPickUps.Length; cntr++)
 			{
 				GameObject currPickUp = mPickUps[cntr];
@@ -1241,10 +1241,10 @@ public class AIPlaneController : AIController
 				
 				float sqrDistanceToPickUp = distanceToPickUp.sqrMagnitude;
 				
-				float angle = Vector3.Dot(distanceToPickUp.normalized, Controller.transform.forward);
+				float angleCos = Vector3.Dot(distanceToPickUp.normalized, Controller.transform.forward);
 				if(sqrDistanceToPickUp >= minPickUpDistance * minPickUpDistance && sqrDistanceToPickUp <= maxPickUpDistance * maxPickUpDistance)
 				{
-					if(angle > 0.5f && sqrDistanceToPickUp < closestDistance)
+					if(angleCos > 0.5f && sqrDistanceToPickUp < closestDistance)
 					{
 						closestPickUpIndex = cntr;
 						closestDistance = sqrDistanceToPickUp;
@@ -1363,9 +1363,7 @@ public class AIPlaneController : AIController
 		
 		public bool FindSafeOffset(out Vector3 offset)
 		{
-			// Despite the name, this holds the forward direction and is used as the ray direction
-			// at line 1306.
-			Vector3 currentPosition = Controller.PlaneController.transform.forward;
+			Vector3 currentPlaneDirection = Controller.PlaneController.transform.forward;
 			float minSafeRadius = Controller.PlaneController.CurrentSpeed;
 			
 			offset = Vector3.zero;
@@ -1395,7 +1393,7 @@ public class AIPlaneController : AIController
 			// Just ensure that safe distance offset doesn't cause us to crash at the next frame.
 			Vector3 positionPlusOffset = (Controller.PathNavigator.CurrentPosition + offset);
 			// Hits on the plane's own collider are ignored, so it cannot block its own offset.
-			if(Physics.Raycast(positionPlusOffset, currentPosition, out hitInfo, Controller.PlaneController.CurrentSpeed, mLayerMask) && hitInfo.collider != Controller.GetComponent<Collider>())
+			if(Physics.Raycast(positionPlusOffset, currentPlaneDirection, out hitInfo, Controller.PlaneController.CurrentSpeed, mLayerMask) && hitInfo.collider != Controller.GetComponent<Collider>())
 			{
 				offset = Vector3.zero;
 				return false;
@@ -1457,7 +1455,7 @@ public class AIPlaneController : AIController
 			Vector3 currentPosition = Controller.transform.position;
 			
 			offset = Vector3.zero;
-			float observablesCount = Controller.Perception.Knowledge.ObservableCount;
+			int observablesCount = Controller.Perception.Knowledge.ObservableCount;
 			Vector3 safeDirectionVector = Vector3.zero;
 			// With no observables there is nothing to move away from, so no offset is produced.
 			if(observablesCount == 0)
@@ -1485,9 +1483,9 @@ public class AIPlaneController : AIController
 			Vector3 currSafeDirectionVector = safeDirectionVector.normalized*-1;
 			// Going to local space, normalizing, and back to world space returns the same unit
 			// direction. The round trip does not change it.
-			Vector3 inverseSafeDirectionVector = Controller.transform.InverseTransformDirection(currSafeDirectionVector);
-			inverseSafeDirectionVector.Normalize();
-			currSafeDirectionVector = Controller.transform.TransformDirection(inverseSafeDirectionVector);
+			Vector3 localSafeDirectionVector = Controller.transform.InverseTransformDirection(currSafeDirectionVector);
+			localSafeDirectionVector.Normalize();
+			currSafeDirectionVector = Controller.transform.TransformDirection(localSafeDirectionVector);
 
 			float actualSafeRadius = Controller.Perception.mObservableSafeDistance;
 			Vector3 testSafePosition = Controller.PlaneController.transform.position + (currSafeDirectionVector*actualSafeRadius);
@@ -1563,10 +1561,10 @@ public class AIPlaneController : AIController
 			Vector3 currentPosition = Controller.transform.position;
 			offset = Vector3.zero;
 
-			PerceptionPlaneController.KnowledgePlaneData.ObservablePlaneData nearestObserbale;
+			PerceptionPlaneController.KnowledgePlaneData.ObservablePlaneData nearestObservable;
 			// Fails when no observable is known or the nearest one is outside the safe distance,
 			// since then there is nothing to pass.
-			if(Controller.Perception.Knowledge.GetClosestObserbableData(out nearestObserbale) == false || nearestObserbale.Distance > Controller.Perception.mObservableSafeDistance)
+			if(Controller.Perception.Knowledge.GetClosestObservableData(out nearestObservable) == false || nearestObservable.Distance > Controller.Perception.mObservableSafeDistance)
 			{
 				return false;
 			}
@@ -1574,7 +1572,7 @@ public class AIPlaneController : AIController
 			ray.origin = currentPosition;
 			// Moves vertically opposite to the nearest observable. If it lies below, with negative
 			// y direction, the plane climbs.
-			ray.direction = nearestObserbale.Direction.y < 0 ? Vector3.up : Vector3.down;
+			ray.direction = nearestObservable.Direction.y < 0 ? Vector3.up : Vector3.down;
 			if(Physics.SphereCast(ray, 10, Controller.Perception.mObservableSafeDistance, mLayerMask))
 			{
 				return false;

@@ -173,7 +173,7 @@ public sealed class BehaviorTreeController : MonoBehaviour
 	{
 		if (Time.deltaTime == 0) return; 
 		
-		if(mDebugScheduler) Debug.Log("****** Start behavior processing LATEUPDFATE *******");
+		if(mDebugScheduler) Debug.Log("****** Start behavior processing LATEUPDATE *******");
 
 		int numNodes = mBehaviorScheduler.Count;
         for(int i = 0; i < numNodes; ++i)

@@ -31,7 +31,7 @@ public class InputAccelerometer : MonoBehaviour
 		// buttons
 		InputParams.Acceleration = mAcceleration.state == UIButtonColor.State.Pressed ? 1 : 0;
 		InputParams.Brake = mBrake.state == UIButtonColor.State.Pressed ? 1 : 0;
-		InputParams.Boost = (mBoost.state == UIButtonColor.State.Pressed) ? true : false;
+		InputParams.Boost = mBoost.state == UIButtonColor.State.Pressed;
 		
 		Vector2 vectorNormalized = Input.acceleration;
 		vectorNormalized -= mNeutralPosition;

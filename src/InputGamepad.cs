@@ -24,6 +24,6 @@ public class InputGamepad : MonoBehaviour
 		InputParams.Acceleration = Input.GetButton("Accelerate") ? 1 : 0;
 		InputParams.Brake = Input.GetButton("Brake") ? 1 : 0;
         // Boost needs both a full gauge and the button held.
-        InputParams.Boost = mBoostGaugeFullGo.activeSelf && Input.GetButton("Boost") ? true : false;
+        InputParams.Boost = mBoostGaugeFullGo.activeSelf && Input.GetButton("Boost");
 	}
 }

@@ -15,11 +15,10 @@ public static class InputParams
 
 	public static void Clear()
 	{
-		float InputZero = 0.0f;
-		Brake = InputZero;
-		Acceleration = InputZero;
-		Vertical = InputZero;
-		Horizontal = InputZero;
+		Brake = 0.0f;
+		Acceleration = 0.0f;
+		Vertical = 0.0f;
+		Horizontal = 0.0f;
 		Boost = false;
 	}
 

@@ -93,7 +93,7 @@ public class InputTouch : MonoBehaviour
 	{
         InputParams.Acceleration = mAcceleration.state == UIButtonColor.State.Pressed ? 1 : 0;
         InputParams.Brake = mBrake.state == UIButtonColor.State.Pressed ? 1 : 0;
-        InputParams.Boost = (mBoost.state == UIButtonColor.State.Pressed) ? true : false;
+        InputParams.Boost = mBoost.state == UIButtonColor.State.Pressed;
 		
 		if(mBoostGaugeFullGo.activeSelf == true)
 		{

@@ -79,7 +79,7 @@ public class PathController : MonoBehaviour
         {
             // t comes in as a 0..1 fraction of arc length, so equal steps in t move equal
             // distances along the curve.
-            t = GetAppoximateCurveParameter(t * mLength);
+            t = GetApproximateCurveParameter(t * mLength);
             return EvaluateCurve(t);
         }
 
@@ -118,7 +118,7 @@ public class PathController : MonoBehaviour
             return t;
         }
 
-        private float GetAppoximateCurveParameter(float s)
+        private float GetApproximateCurveParameter(float s)
         {
             if (s <= 0.0f)
             {
@@ -140,7 +140,7 @@ public class PathController : MonoBehaviour
                 }
             }
 
-            Debug.LogError("Failed to approximate a curve paramater based on s = " + s + "!");
+            Debug.LogError("Failed to approximate a curve parameter based on s = " + s + "!");
             return 0.0f;
         }
 

@@ -249,7 +249,7 @@ public class PerceptionPlaneController : PerceptionController
         /// <summary>
         /// Only visible entries count; false is returned when no entry is visible.
         /// </summary>
-        public bool GetClosestObserbableData(out ObservablePlaneData observable)
+        public bool GetClosestObservableData(out ObservablePlaneData observable)
         {
             observable = null;
             if (ObservableCount <= 0)
@@ -531,7 +531,7 @@ public class PerceptionPlaneController : PerceptionController
         return Knowledge.Damaged;
     }
 
-    public bool IsPathObstucted()
+    public bool IsPathObstructed()
     {
         return Knowledge.PathObstructed;
     }

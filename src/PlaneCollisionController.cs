@@ -309,8 +309,8 @@ public class PlaneCollisionController : MonoBehaviour
 			{ 
 				// Bounce direction points from the other plane to this one, so the two are pushed
 				// apart.
-				Vector3 bouncePosition      = (mPlaneController.transform.position - otherPlane.transform.position).normalized;
-				Vector3 bounceForce         = bouncePosition * mCollisionBounceForce;
+				Vector3 bounceDirection     = (mPlaneController.transform.position - otherPlane.transform.position).normalized;
+				Vector3 bounceForce         = bounceDirection * mCollisionBounceForce;
 
 				GetComponent<Rigidbody>().AddForce(bounceForce, ForceMode.VelocityChange);
 

@@ -168,7 +168,7 @@ public class PlaneSpeedBoostGaugeController : U.MonoBehaviour
 		mPlaneController.EffectManager.Stop("BoostFull", false);
 	}
 	
-	void PlayBoostDiscargeEffect()
+	void PlayBoostDischargeEffect()
 	{
 		mPlaneController.EffectManager.Emit("BoostDischarge", false);
 	}
@@ -202,11 +202,11 @@ public class PlaneSpeedBoostGaugeController : U.MonoBehaviour
             mMeterAmountOnTriggered = mMeterAmount;
 			// Boost time grows with the square of the charge: a full gauge gives 2 s, a half gauge
 			// 0.5 s.
-			mSpeedBoostTimeTotal = mSpeedBoostDurationMaxInSec* (float)U.Mathf.Pow(mMeterAmountOnTriggered, 2);
+			mSpeedBoostTimeTotal = mSpeedBoostDurationMaxInSec* U.Mathf.Pow(mMeterAmountOnTriggered, 2);
 			
 			// Sfx
 			StopBoostFullEffect();
-			PlayBoostDiscargeEffect();
+			PlayBoostDischargeEffect();
 			
 			// Send msg to plane controller
 		    SendMessage("SpeedBoostMessageDurationBased", mSpeedBoostTimeTotal, U.SendMessageOptions.RequireReceiver);

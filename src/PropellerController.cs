@@ -2,13 +2,13 @@ using UnityEngine;
 
 public class PropellerController : MonoBehaviour
 {
-    private Color _TintColor;
+    private Color mTintColor;
 
     // Use this for initialization
     void Start ()
     {
         // Instantiates a per-renderer material copy to read its tint.
-        _TintColor = GetComponent<Renderer>().material.GetColor("_TintColor");
+        mTintColor = GetComponent<Renderer>().material.GetColor("_TintColor");
     }
 
     private float Luminance(Color c)

@@ -23,15 +23,12 @@ public class RandomGenerator {
 	
 	public int Range(int min, int max) {
 		// max is exclusive: Range(0, 3) gives 0, 1 or 2; min above max throws.
-		int value = mRandom.Next(min, max);
-		return value;
+		return mRandom.Next(min, max);
 	}
 	
 	public float Range(float min, float max) {
 		float diff = max - min;
-		float v1 = (float)mRandom.NextDouble();
-		float value = v1 * diff + min;
-		return value;	
+		return (float)mRandom.NextDouble() * diff + min;
 	}
 	
 	//--private--

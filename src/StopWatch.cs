@@ -13,13 +13,13 @@ public class StopWatch : MonoBehaviour
 
     void OnGUI()
     {
-        float timeElasped = Time.time - mStartTime;
+        float timeElapsed = Time.time - mStartTime;
 		// Hundredths of a second, shown in the last field; e.g. 75.437 s displays as 01:15:43.
-		int milliSeconds = (int)(timeElasped * 100.0f) % 100;
-        int secondsToDisplay = (int)(timeElasped % 60.0f);
-        int minutesToDisplay = (int)(timeElasped / 60.0f);
+		int hundredths = (int)(timeElapsed * 100.0f) % 100;
+        int secondsToDisplay = (int)(timeElapsed % 60.0f);
+        int minutesToDisplay = (int)(timeElapsed / 60.0f);
 
-		mLabel.text = minutesToDisplay.ToString("00") + ":" + secondsToDisplay.ToString("00") + ":" + milliSeconds.ToString("00");
+		mLabel.text = minutesToDisplay.ToString("00") + ":" + secondsToDisplay.ToString("00") + ":" + hundredths.ToString("00");
 
     }
 

@@ -64,7 +64,7 @@ public class AiPlaneTests : TestBase
 		Assert.Equal(Vector3.zero, ai.PathNavigator.Offset);
 		// Out of sight, the blocker is no closest plane, whatever distance was last seen.
 		PerceptionPlaneController.KnowledgePlaneData.ObservablePlaneData nearest;
-		Assert.False(ai.Perception.Knowledge.GetClosestObserbableData(out nearest));
+		Assert.False(ai.Perception.Knowledge.GetClosestObservableData(out nearest));
 
 		// Just after a sensor tick, the sensor hits the blocker, seen 15 units ahead: the NPC swerves
 		// to pass it, and comes back to the path when the next tick finds the path clear.

@@ -74,7 +74,7 @@ namespace Talvavan.BehaviorTree
             
             if(mController == null)
             {
-                UnityEngine.Debug.LogError("EventListener cannot be null!");
+                UnityEngine.Debug.LogError("BehaviorTreeController cannot be null!");
             }
 
             if(mEventListener != null)

@@ -55,12 +55,6 @@ namespace Talvavan.BehaviorTree
 				base.Enter();
 				mTriggered = true;
 			}
-
-			// UpdateTransition status, 
-			if (mTriggered)
-			{
-				Status = Status;
-			}
 		}
 
 		#endregion
