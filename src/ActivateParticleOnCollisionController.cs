@@ -57,19 +57,19 @@ public class ActivateParticleOnCollisionController : MonoBehaviour
 		for (int i = 0; i < mNumParticlesMax; ++i)
 		{
 			GameObject instance = Instantiate(mParticlePrefab, Vector3.zero, Quaternion.identity) as GameObject;
-			EffectInstanceManager mEffect = instance.GetComponent<EffectInstanceManager>();
-			if (mEffect == null)
+			EffectInstanceManager effect = instance.GetComponent<EffectInstanceManager>();
+			if (effect == null)
 			{
 				Debug.LogError("Effect prefab must have effect instance manager component!");
 				continue;
 			}
 			
-			mEffect.transform.parent = transform;
-			mEffect.transform.localPosition = Vector3.zero;
-			mEffect.transform.localRotation = Quaternion.identity;
-			mEffect.Deactivate(true);
-			mEffect.OnDeactivateListener = OnParticleDeactivateListener;
-			mParticleQueue.Enqueue(mEffect);
+			effect.transform.parent = transform;
+			effect.transform.localPosition = Vector3.zero;
+			effect.transform.localRotation = Quaternion.identity;
+			effect.Deactivate(true);
+			effect.OnDeactivateListener = OnParticleDeactivateListener;
+			mParticleQueue.Enqueue(effect);
 		}
 	}
 

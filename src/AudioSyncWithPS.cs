@@ -8,8 +8,7 @@ public class AudioSyncWithPS : MonoBehaviour {
 		AudioSource audioSource = GetComponent<AudioSource>();
 
 		if ( particleSystem != null && audioSource != null ) {
-			float pitch = Random.Range( -2.5f, 2.5f );
-			audioSource.pitch = pitch;
+			audioSource.pitch = Random.Range( -2.5f, 2.5f );
 			audioSource.PlayDelayed( particleSystem.startDelay );
 		}
 	}

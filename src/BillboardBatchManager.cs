@@ -58,9 +58,9 @@ internal class CombinedBillboard {
         Vector3[] normals = new Vector3[ vertCount ];
 
         // index count 
-        int triCount = count * 6; // 6 indices (3x2) per billboard
+        int indexCount = count * 6; // 6 indices (3x2) per billboard
 
-        int[] indices = new int[ triCount ];
+        int[] indices = new int[ indexCount ];
 
         int ind = 0; // writing index
         for ( int i = 0; i < count; i++ ) {
@@ -134,7 +134,7 @@ internal class CombinedBillboard {
             // lightmap uvs
 
             // get uvs
-            Vector2[] tempUV = filter.mesh.uv2;
+            Vector2[] meshUV2 = filter.mesh.uv2;
             MeshRenderer meshRenderer = billBoard.GetComponent<MeshRenderer>();
 
             Vector4 lightmapScaleOffset = meshRenderer.lightmapScaleOffset;
@@ -144,10 +144,10 @@ internal class CombinedBillboard {
 
             // Each renderer's lightmap scale and offset are applied here. The mesh needs at least
             // 4 uv2 entries.
-            uv2s[ ind * 4 + 0 ] = lightmapOffset + new Vector2( lightmapScale.x * tempUV[ 0 ].x, lightmapScale.y * tempUV[ 0 ].y );
-            uv2s[ ind * 4 + 1 ] = lightmapOffset + new Vector2( lightmapScale.x * tempUV[ 1 ].x, lightmapScale.y * tempUV[ 1 ].y );
-            uv2s[ ind * 4 + 2 ] = lightmapOffset + new Vector2( lightmapScale.x * tempUV[ 2 ].x, lightmapScale.y * tempUV[ 2 ].y );
-            uv2s[ ind * 4 + 3 ] = lightmapOffset + new Vector2( lightmapScale.x * tempUV[ 3 ].x, lightmapScale.y * tempUV[ 3 ].y );
+            uv2s[ ind * 4 + 0 ] = lightmapOffset + new Vector2( lightmapScale.x * meshUV2[ 0 ].x, lightmapScale.y * meshUV2[ 0 ].y );
+            uv2s[ ind * 4 + 1 ] = lightmapOffset + new Vector2( lightmapScale.x * meshUV2[ 1 ].x, lightmapScale.y * meshUV2[ 1 ].y );
+            uv2s[ ind * 4 + 2 ] = lightmapOffset + new Vector2( lightmapScale.x * meshUV2[ 2 ].x, lightmapScale.y * meshUV2[ 2 ].y );
+            uv2s[ ind * 4 + 3 ] = lightmapOffset + new Vector2( lightmapScale.x * meshUV2[ 3 ].x, lightmapScale.y * meshUV2[ 3 ].y );
 
             // triangle indices
             indices[ ind * 6 ] = ind * 4;
@@ -216,8 +216,7 @@ public class BillboardBatchManager : MonoBehaviour {
         foreach ( Billboard board in GetComponentsInChildren<Billboard>() ) {
             string materialName = board.GetComponent<Renderer>().sharedMaterial.name;
             int lightmap = board.GetComponent<Renderer>().lightmapIndex;
-            GameObject gameObject = board.gameObject;
-            AddBillboard( materialName, lightmap, gameObject );
+            AddBillboard( materialName, lightmap, board.gameObject );
         }
         float startTime = Time.realtimeSinceStartup;
         CreateBatches();
@@ -225,9 +224,9 @@ public class BillboardBatchManager : MonoBehaviour {
         Debug.Log( string.Format( "BillboardBatchManager created batches in {0} ms", ( endTime - startTime ) * 1000f ) );
         // erase all the objects
         for ( int i = 0; i < transform.childCount; ++i ) {
-            GameObject gameObject = transform.GetChild( i ).gameObject;
-            if ( gameObject.name != "Batch" )
-                Destroy( gameObject );
+            GameObject child = transform.GetChild( i ).gameObject;
+            if ( child.name != "Batch" )
+                Destroy( child );
         }
         // Removes this component so batching runs once.
         Destroy( this );

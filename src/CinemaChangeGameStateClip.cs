@@ -68,8 +68,7 @@ public class CinemaChangeGameStateClip : CinemaClipBase
     protected override bool OnUpdateClip(CinemaMode mode)
     {
         // The clip finishes on its first update, whatever its duration.
-        bool clipDone = true;
-        return clipDone;
+        return true;
     }
 
     /// <summary>
@@ -147,7 +146,7 @@ public class CinemaChangeGameStateClip : CinemaClipBase
                 {
                     // Every Npc plane is expected to carry an AIController; one without it throws
                     // here and the remaining planes are left unchanged.
-                    var ai = plane.gameObject.GetComponent<AIController>() as AIController;
+                    var ai = plane.gameObject.GetComponent<AIController>();
                     ai.enabled = true;
                 }
             }
@@ -167,7 +166,7 @@ public class CinemaChangeGameStateClip : CinemaClipBase
                 // Same Npc filter as EnableNpcAI, so the two calls undo each other.
                 if (plane && plane.CompareTag("Npc"))
                 {
-                    var ai = plane.gameObject.GetComponent<AIController>() as AIController;
+                    var ai = plane.gameObject.GetComponent<AIController>();
                     ai.enabled = false;
                 }
             }
@@ -209,9 +208,7 @@ public class CinemaChangeGameStateClip : CinemaClipBase
     {
         // The HUD is looked up under the Game instance rather than scene-wide; the final argument
         // is passed as true.
-        GameObject go = Helpers.FindGameObjectWithTag("HudRace", Game.Instance.transform, true);
-
-        return go;
+        return Helpers.FindGameObjectWithTag("HudRace", Game.Instance.transform, true);
     }
 
     /// <summary>

@@ -44,14 +44,12 @@ public class CinemaPlayAnimationClip : CinemaClipBase
     /// Duration when AutoDuration is used is the clip length converted to frames, or the current
     /// Duration when no clip is set.
     /// </summary>
-    [SerializeField]
     public override int CalculateAutoDuration()
     {
         int duration = Duration;
         if (AnimClip != null)
         {
-            float time = AnimClip.length;
-            duration = Cinema.SecondsToFrames(time);
+            duration = Cinema.SecondsToFrames(AnimClip.length);
         }
         return duration;
     }
@@ -281,9 +279,7 @@ public class CinemaPlayAnimationClip : CinemaClipBase
     {
         // Unlike the % operator this stays non-negative for a negative a; for example, a = -1, b =
         // 3 gives 2.
-        float r = a - Mathf.Floor(a / b) * b;
-
-        return r;
+        return a - Mathf.Floor(a / b) * b;
     }
 
     // helper that explicitly sets the anim time from the clip time

@@ -92,9 +92,7 @@ public class CinemaPlaySoundClip : CinemaClipBase
 	// removed from the list of active clips.
 	protected override bool OnUpdateClip(CinemaMode mode)
 	{
-		bool isFinished = true;
-				
-		return isFinished;
+		return true;
 	}
 	
 	private void InitAudioComponents()

@@ -75,8 +75,7 @@ public class CinemaSkipCinemaClip : CinemaClipBase
 		
 		if(Time.deltaTime < Mathf.Epsilon)
 		{
-            isFinished = false;
-			return isFinished;
+			return false;
 		}
 		
 		// test keyboard or game pad "skip" key

@@ -68,8 +68,7 @@ public class CinemaSpawnObjectClip : CinemaClipBase
 	// removed from the list of active clips.
 	protected override bool OnUpdateClip(CinemaMode mode)
 	{
-		bool isFinished = true;		
-		return isFinished;
+		return true;
 	}
 
 }

@@ -88,9 +88,7 @@ public class CinemaWarpToObjectClip : CinemaClipBase
 	// removed from the list of active clips.
 	protected override bool OnUpdateClip(CinemaMode mode)
 	{
-		bool isFinished = true;
-				
-		return isFinished;
+		return true;
 	}
 	
 }

@@ -81,8 +81,6 @@ public class CinemaWarpToTransformClip : CinemaClipBase
 	// removed from the list of active clips.
 	protected override bool OnUpdateClip(CinemaMode mode)
 	{
-		bool isFinished = true;
-		
-		return isFinished;
+		return true;
 	}
 }

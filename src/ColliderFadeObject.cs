@@ -42,7 +42,7 @@ public class ColliderFadeObject : MonoBehaviour {
 		mCurrentAlpha = Mathf.Clamp(mCurrentAlpha, 0.0f, 1.0f);
 		
 		SetAlpha(mCurrentAlpha);
-		enabled = ((mState == eState.kDisabled) || (mState == eState.kEnabled)) ? false : true;
+		enabled = !((mState == eState.kDisabled) || (mState == eState.kEnabled));
 		
 	}
 	

@@ -54,19 +54,13 @@ public class DerivedCinemaClip
 	// Gets the clip descriptor for this clip.
 	public CinemaClipDescriptor GetDescriptor()
 	{
-		System.Type clipType = GetClipType();
-		
-		CinemaClipDescriptor descriptor = 
-			CinemaClipRegistry.FindDescriptorByType(clipType);
-			
-		return descriptor;	
+		return CinemaClipRegistry.FindDescriptorByType(GetClipType());
 	}
 	
 	// Gets the clip type as a System.Type
 	public System.Type GetClipType()
 	{		
-		System.Type clipType = System.Type.GetType(ClipTypeName);
-		return clipType;
+		return System.Type.GetType(ClipTypeName);
 	}
 	
 	public void SetClipType(System.Type clipType)
@@ -84,20 +78,14 @@ public class DerivedCinemaClip
 	// Gets the derived instance of this clip based on the clip type.
 	public ICinemaClip GetClip()
 	{
-		System.Type clipType = GetClipType();
-				
-		ICinemaClip clip = GetClip(clipType);
-		return clip;
+		return GetClip(GetClipType());
 	}
 	
 	
 	// Gets the derived instance of this clip based on a specific type parameter.
 	public T GetClip<T>() where T: class, ICinemaClip
 	{
-		System.Type type = typeof(T);
-		ICinemaClip clip = GetClip(type);
-		T derivedClip = clip as T;
-		return derivedClip;
+		return GetClip(typeof(T)) as T;
 	}
 
 	

@@ -86,13 +86,11 @@ public class EffectManager : MonoBehaviour
 					// component implementing IActivateableEffect is used.
 					if( go.GetComponent<ParticleEmitter>() )
 					{
-						LegacyActivateableEffectAdapter ea = new LegacyActivateableEffectAdapter( go.GetComponent<ParticleEmitter>() );
-						ed.Effect = ea;
+						ed.Effect = new LegacyActivateableEffectAdapter( go.GetComponent<ParticleEmitter>() );
 					}
 					else if( go.GetComponent<ParticleSystem>() )
 					{
-						ShurikenActivateableEffectAdapter ea = new ShurikenActivateableEffectAdapter( go.GetComponent<ParticleSystem>() );
-						ed.Effect = ea;
+						ed.Effect = new ShurikenActivateableEffectAdapter( go.GetComponent<ParticleSystem>() );
 					}
 					else
 					{
@@ -332,7 +330,7 @@ public class EffectManager : MonoBehaviour
 		{
 			for( int i = 0; i < Effects.Length; ++i )
 			{
-				EffectRecord er = (EffectRecord)Effects[i];
+				EffectRecord er = Effects[i];
 				
 				if( er.PlayAutomatically )
 					Emit( er.Name, er.Loop ); 
@@ -346,7 +344,7 @@ public class EffectManager : MonoBehaviour
 		{
 			for( int i = 0; i < Effects.Length; ++i )
 			{
-				EffectRecord er = (EffectRecord)Effects[i];
+				EffectRecord er = Effects[i];
 				Stop( er.Name, true ); 
 			}
 		}

@@ -12,7 +12,7 @@ public class FPSCounter : MonoBehaviour
 	private int   numberOfFrames  = 0; // Frames drawn over the interval 
 	private float timeLeft; // Left time for current interval
 	private float mAvgFps = 0.0F;
-	private float mNumFramesTotal = 0.0F;
+	private float mFpsTotal = 0.0F;
 	private int mCalculateFpsCount = 0;
 
 	public bool bLogConsole = false;
@@ -58,18 +58,18 @@ public class FPSCounter : MonoBehaviour
 			// display two fractional digits (f2 format) 
 			mCalculateFpsCount++;
 			float fps = accum/numberOfFrames;
-			mNumFramesTotal += fps;
+			mFpsTotal += fps;
 			// Mean of interval means: intervals of 60, 30 and 30 give 40, whatever their frame
 			// counts.
-			mAvgFps = mNumFramesTotal/mCalculateFpsCount;
-			string format = System.String.Format("{0:F2} FPS : {1:F2} Avg FPS",fps, mAvgFps);
+			mAvgFps = mFpsTotal/mCalculateFpsCount;
+			string text = System.String.Format("{0:F2} FPS : {1:F2} Avg FPS",fps, mAvgFps);
 			if(GetComponent<GUIText>().enabled)
 			{
-				UpdateGUI(fps, format);
+				UpdateGUI(fps, text);
 			}
 			if(bLogConsole)                
 			{	                
-				Debug.Log(format);                
+				Debug.Log(text);                
 			}                
 			timeLeft = updateInterval; 
 			accum    = 0.0F; 
@@ -77,9 +77,9 @@ public class FPSCounter : MonoBehaviour
 		} 
 	}
 
-	public void UpdateGUI(float fps, string format)
+	public void UpdateGUI(float fps, string text)
 	{
-		GetComponent<GUIText>().text = format; 
+		GetComponent<GUIText>().text = text; 
 		// Colour bands: above 30 green, above 10 up to 30 yellow, 10 or less red.
 		if(fps > 10) 
 		{ 

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class GameObjectRotate : MonoBehaviour
 {	
-	private float currentAngle = 0;
+	private float angleStep = 0;
 	public float rotateSpeed = 4; 
 	public Vector3 axis = new Vector3(0.0f, 0.0f, 0.0f);
 	
@@ -10,8 +10,8 @@ public class GameObjectRotate : MonoBehaviour
 	{
 		// This is the per-frame step, not an accumulated angle, so the 360 wrap below never
 		// affects rotation. A zero axis leaves the object unrotated.
-		currentAngle = rotateSpeed * Time.deltaTime;
-		transform.Rotate(axis, currentAngle);
-		currentAngle = currentAngle>360?0.0f:currentAngle;
+		angleStep = rotateSpeed * Time.deltaTime;
+		transform.Rotate(axis, angleStep);
+		angleStep = angleStep>360?0.0f:angleStep;
 	}
 }

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Allows the reuse of legacy particle systems in IEffect based architectures.
+/// Allows the reuse of legacy particle systems in IActivateableEffect based architectures.
 /// </summary>
 public class LegacyActivateableEffectAdapter : IActivateableEffect
 {

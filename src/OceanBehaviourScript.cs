@@ -183,8 +183,7 @@ public class OceanBehaviourScript : MonoBehaviour {
 
 	// Update is called once per frame
 	void Update () {
-		Matrix4x4 transform = new Matrix4x4();
-		transform = Matrix4x4.identity;
+		Matrix4x4 transform = Matrix4x4.identity;
 		Vector3 rotation = new Vector3(0.0f, 180.0f, 0.0f);
 		Vector3 position = Camera.main.transform.position;
 		Quaternion rot = Camera.main.transform.rotation * Quaternion.Euler(rotation);
@@ -197,8 +196,8 @@ public class OceanBehaviourScript : MonoBehaviour {
 		m_OceanMaterial.SetPass (0);
 		m_OceanMaterial.SetBuffer("DisplaceData", m_BufferDisplacement);
 		m_OceanMaterial.SetBuffer("NormalData", m_BufferNormals);
-		m_OceanMaterial.SetFloat("DataWidth", (float) kParam_MapDim);
-		m_OceanMaterial.SetFloat("DataHeight", (float) kParam_MapDim);
+		m_OceanMaterial.SetFloat("DataWidth", kParam_MapDim);
+		m_OceanMaterial.SetFloat("DataHeight", kParam_MapDim);
 		// With OceanWidth = 128 this is -128000.
 		m_OceanMaterial.SetFloat("PatchStart", -1000.0f * OceanWidth);
 		m_OceanMaterial.SetFloat("PatchWidth", OceanWidth);
@@ -245,7 +244,7 @@ public class OceanBehaviourScript : MonoBehaviour {
 
 		m_OceanMaterial.SetTexture("TexPerlin", m_NoiseTexture);
 		m_OceanMaterial.SetTexture("TexFoam", m_FoamTexture);
-		m_OceanMaterial.SetTexture("TexFresnel", (Texture) m_FresnelTexture);
+		m_OceanMaterial.SetTexture("TexFresnel", m_FresnelTexture);
 		m_OceanMaterial.SetTexture("TexEnvironment", m_EnvironmentTexture);
 
 		// DrawMesh queues the mesh for this frame only, so it must be issued in every Update.
@@ -601,9 +600,9 @@ public class OceanBehaviourScript : MonoBehaviour {
 				int index = x + (y * kWidth);
 				Vector4 position;
 				// With 0.25 spacing, positions cover -64 to 63.75 on each axis.
-				position.x = x * kGridSpacing - 64.0f;
+				position.x = x * kGridSpacing - kHalfWidth;
 				position.y = 0.0f;
-				position.z = y * kGridSpacing - 64.0f;
+				position.z = y * kGridSpacing - kHalfHeight;
 				// w runs from 0 up to just under 30 across the grid: index * 30 / 262144.
 				position.w = index * 30.0f / kDataPoints;
 				pFFTData[index].position = position;
@@ -763,13 +762,12 @@ public class OceanBehaviourScript : MonoBehaviour {
 		// factors make the small spectrum values visible.
 		Vector4 quadPos = new Vector4 (0f, 0f, 0f, 0f);
 
-		Matrix4x4 transform = new Matrix4x4();
-		transform = Matrix4x4.identity;
+		Matrix4x4 transform = Matrix4x4.identity;
 
 		m_Vec2Material_0.SetPass (0);
 		m_Vec2Material_0.SetBuffer ("DumpData", m_BufferH0);
-		m_Vec2Material_0.SetFloat("DataWidth", (float) kParam_MapDim + 1);
-		m_Vec2Material_0.SetFloat("DataHeight", (float) kParam_MapDim + 4);
+		m_Vec2Material_0.SetFloat("DataWidth", kParam_MapDim + 1);
+		m_Vec2Material_0.SetFloat("DataHeight", kParam_MapDim + 4);
 		m_Vec2Material_0.SetFloat("DataScaleX", 5000.0f);
 		m_Vec2Material_0.SetFloat("DataScaleY", 5000.0f);
 		quadPos.Set( -0.75f, 0.75f, 0f, 0f);
@@ -779,8 +777,8 @@ public class OceanBehaviourScript : MonoBehaviour {
 
 		m_Vec2Material_1.SetPass (0);
 		m_Vec2Material_1.SetBuffer ("DumpData", m_BufferHt);
-		m_Vec2Material_1.SetFloat("DataWidth", (float) kParam_MapDim);
-		m_Vec2Material_1.SetFloat("DataHeight", (float) kParam_MapDim);
+		m_Vec2Material_1.SetFloat("DataWidth", kParam_MapDim);
+		m_Vec2Material_1.SetFloat("DataHeight", kParam_MapDim);
 		m_Vec2Material_1.SetFloat("DataScaleX", 5000.0f);
 		m_Vec2Material_1.SetFloat("DataScaleY", 5000.0f);
 		quadPos.Set( -0.75f, kGridSpacing, 0f, 0f);
@@ -790,8 +788,8 @@ public class OceanBehaviourScript : MonoBehaviour {
 
 		m_Vec3Material_0.SetPass (0);
 		m_Vec3Material_0.SetBuffer ("DumpData", m_BufferDisplacement);
-		m_Vec3Material_0.SetFloat("DataWidth", (float) kParam_MapDim);
-		m_Vec3Material_0.SetFloat("DataHeight", (float) kParam_MapDim);
+		m_Vec3Material_0.SetFloat("DataWidth", kParam_MapDim);
+		m_Vec3Material_0.SetFloat("DataHeight", kParam_MapDim);
 		m_Vec3Material_0.SetFloat("DataScaleX", 5.0f);
 		m_Vec3Material_0.SetFloat("DataScaleY", 5.0f);
 		m_Vec3Material_0.SetFloat("DataScaleZ", 5.0f);
@@ -802,8 +800,8 @@ public class OceanBehaviourScript : MonoBehaviour {
 
 		m_Vec3Material_1.SetPass (0);
 		m_Vec3Material_1.SetBuffer ("DumpData", m_BufferNormals);
-		m_Vec3Material_1.SetFloat("DataWidth", (float) kParam_MapDim);
-		m_Vec3Material_1.SetFloat("DataHeight", (float) kParam_MapDim);
+		m_Vec3Material_1.SetFloat("DataWidth", kParam_MapDim);
+		m_Vec3Material_1.SetFloat("DataHeight", kParam_MapDim);
 		m_Vec3Material_1.SetFloat("DataScaleX", 1.0f);
 		m_Vec3Material_1.SetFloat("DataScaleY", 1.0f);
 		m_Vec3Material_1.SetFloat("DataScaleZ", 1.0f);

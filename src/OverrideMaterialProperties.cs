@@ -92,7 +92,6 @@ public class OverrideMaterialProperties : MonoBehaviour
             // The inspector value is reset to the original, so the next Apply writes the original
             // unless it is edited again.
             Value = mOriginalValues[material];
-            material = null;
         }
 	}
 	
@@ -123,7 +122,6 @@ public class OverrideMaterialProperties : MonoBehaviour
 
             material.SetVector(PropertyName, mOriginalValues[material]);
             Value = mOriginalValues[material];
-            material = null;
         }
 	}
 	
@@ -154,7 +152,6 @@ public class OverrideMaterialProperties : MonoBehaviour
 
             material.SetColor(PropertyName, mOriginalValues[material]);
             Value = mOriginalValues[material];
-            material = null;
         }
 	}
 	
@@ -185,7 +182,6 @@ public class OverrideMaterialProperties : MonoBehaviour
 
             material.SetTexture(PropertyName, mOriginalTextures[material]);
             Texture = mOriginalTextures[material];
-            material = null;
         }
 	}
 

@@ -96,9 +96,9 @@ public class ParticleOnCollision : MonoBehaviour
         RaycastHit hitInfo;
         // Casts along the direction from the parent to this object, so it needs a parent; equal
         // positions give a zero direction.
-        Vector3 vel = (this.transform.position - this.transform.parent.position).normalized;
+        Vector3 direction = (this.transform.position - this.transform.parent.position).normalized;
         // The ray only reaches one collider radius.
-        if (Physics.Raycast(this.transform.position + mSphereCollider.center, vel, out hitInfo, mSphereCollider.radius, mLayermask))
+        if (Physics.Raycast(this.transform.position + mSphereCollider.center, direction, out hitInfo, mSphereCollider.radius, mLayermask))
         {
             if (mCollisionState == eCollisionState.kIdle || mCollisionState == eCollisionState.kExit)
             {

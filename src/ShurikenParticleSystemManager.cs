@@ -49,14 +49,14 @@ public class ShurikenParticleSystemManager : MonoBehaviour
 		// once per 10 frames.
 		int lCurrentFrameTick = Time.frameCount % kCheckParticleDistanceFramesTotal;
 
-		int lStartPartcileSystemIndex = lCurrentFrameTick * mCheckNumParticlesPerFrame;
-		int lLastPartcileSystemIndex = Mathf.Min((lCurrentFrameTick + 1) * mCheckNumParticlesPerFrame, mParticleSystems.Count);
+		int lStartParticleSystemIndex = lCurrentFrameTick * mCheckNumParticlesPerFrame;
+		int lLastParticleSystemIndex = Mathf.Min((lCurrentFrameTick + 1) * mCheckNumParticlesPerFrame, mParticleSystems.Count);
 
 		// Distance is measured from a point kActiveDistance ahead of the camera, not from the
 		// camera itself, so emitters behind the camera fall out of range sooner.
 		Vector3 lCenterScreen = Camera.main.transform.position + (Camera.main.transform.forward * kActiveDistance);
 
-		for (int lParticleIndex = lStartPartcileSystemIndex ; lParticleIndex < lLastPartcileSystemIndex; ++lParticleIndex)
+		for (int lParticleIndex = lStartParticleSystemIndex ; lParticleIndex < lLastParticleSystemIndex; ++lParticleIndex)
 		{
 			GameObject lGameObject = mParticleSystems[lParticleIndex].gameObject;
 

@@ -252,7 +252,7 @@ public class TessellationWireframeController : MonoBehaviour
 			if(mCurrentTessellationHeightState == eState.Disabled || mCurrentTessellationHeightState == eState.Enabled)
 				continue;
 
-			bool bWireframeApplied = false;
+			bool bHeightApplied = false;
 
 			float height = mWireframeMaterials[i].GetFloat("_Parallax");
 			float targetHeightDiff = (mTesselationHeightPerMaterial[i] - 0.0f);
@@ -265,17 +265,17 @@ public class TessellationWireframeController : MonoBehaviour
 				// end at the same moment.
 				height += mTransitionSpeed * Time.unscaledDeltaTime * targetHeightDiff;
 				height = Mathf.Min(height, maxHeight);
-				bWireframeApplied = true;
+				bHeightApplied = true;
 			}
 			else if(mCurrentTessellationHeightState == eState.Disabling)
 			{
 				height -= mTransitionSpeed * Time.unscaledDeltaTime * targetHeightDiff;
 				height = Mathf.Max(height, minHeight);
-				bWireframeApplied = true;
+				bHeightApplied = true;
 			}
 
 
-			if(bWireframeApplied)
+			if(bHeightApplied)
 			{
 				mWireframeMaterials[i].SetFloat("_Parallax", height);
 				bTesselationHeightNotApplied = false;
@@ -300,14 +300,14 @@ public class TessellationWireframeController : MonoBehaviour
 
 	void UpdateTesselationAmount()
 	{
-		bool bTesselationEdgetLengtheNotApplied = true;
+		bool bTesselationAmountNotApplied = true;
 		
 		for (int i = 0; i < mWireframeMaterials.Count; i++) 
 		{
 			if(mCurrentTessellationState == eState.Disabled || mCurrentTessellationState == eState.Enabled)
 				continue;
 			
-			bool bTesselationEdgetLengtheApplied = false;
+			bool bTesselationAmountApplied = false;
 			
 			float tesselationAmount = mWireframeMaterials[i].GetFloat("_Tessellation");
 			float tesselationAmountRange = (mTesselationAmountPerMaterial[i].y - mTesselationAmountPerMaterial[i].x);
@@ -319,25 +319,25 @@ public class TessellationWireframeController : MonoBehaviour
 				// Moves between 1 and the saved value at a rate proportional to that range.
 				tesselationAmount += mTransitionSpeed * Time.unscaledDeltaTime * tesselationAmountRange;
 				tesselationAmount = Mathf.Min(tesselationAmount, maxTesselationAmount);
-				bTesselationEdgetLengtheApplied = true;
+				bTesselationAmountApplied = true;
 			}
 			else if(mCurrentTessellationState == eState.Disabling)
 			{
 				tesselationAmount -= mTransitionSpeed * Time.unscaledDeltaTime  * tesselationAmountRange;
 				tesselationAmount = Mathf.Max(tesselationAmount, minTesselationAmount);
-				bTesselationEdgetLengtheApplied = true;
+				bTesselationAmountApplied = true;
 			}
 			
 			
-			if(bTesselationEdgetLengtheApplied)
+			if(bTesselationAmountApplied)
 			{
 				mWireframeMaterials[i].SetFloat("_Tessellation", tesselationAmount);
-				bTesselationEdgetLengtheNotApplied = false;
+				bTesselationAmountNotApplied = false;
 			}
 			
 		}
 		
-		if(bTesselationEdgetLengtheNotApplied)
+		if(bTesselationAmountNotApplied)
 		{
 			if(mCurrentTessellationState == eState.Enabling)
 			{
