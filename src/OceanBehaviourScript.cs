@@ -283,7 +283,7 @@ public class OceanBehaviourScript : MonoBehaviour {
 		Color pixelcolor = new Color(1, 0, 1, 1);
 		for (int i = 0; i < FRESNEL_TEX_SIZE; i++) {
 			// The cosine term from the equation - fresnelTerm (N dot V) squared
-			float theta = (float) i / (float)FRESNEL_TEX_SIZE;
+			float theta = (float) i / FRESNEL_TEX_SIZE;
 			float fresnelResult = L_D3DXFresnelTerm(theta, 1.33f);
 			// Sky blending is used to smooth the horizon - it is a subjective thing really
 			// - there is no "correct" way to do it. This is based on a drop in refractivity with a
