@@ -8,12 +8,12 @@ public class JavaUtil
 		try
 		{
 			// Uses the Unity Android player's current activity; works only in an Android build.
-			AndroidJavaClass actLocal = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-			AndroidJavaObject act = actLocal.GetStatic<AndroidJavaObject>("currentActivity");
+			AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+			AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 			
 			AndroidJavaClass cls = new AndroidJavaClass("com.talvavan.unityplayer.UnityScriptBridge");        
 			// The bridge's static method receives the activity as its single argument.
-			cls.CallStatic(funcName, act);
+			cls.CallStatic(funcName, activity);
 		}
 		catch(Exception e) 
 		{
@@ -26,11 +26,11 @@ public class JavaUtil
 		string ret = defaultValue;
 		try
 		{
-			AndroidJavaClass actLocal = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-			AndroidJavaObject act = actLocal.GetStatic<AndroidJavaObject>("currentActivity");
+			AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+			AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 			
 			AndroidJavaClass cls = new AndroidJavaClass("com.talvavan.unityplayer.UnityScriptBridge");        
-			ret = cls.CallStatic<string>(funcName, act);
+			ret = cls.CallStatic<string>(funcName, activity);
 		}
 		catch(Exception e) 
 		{
@@ -50,15 +50,15 @@ public class JavaUtil
 		string ret = string.Empty;
 		try
 		{
-			AndroidJavaClass actLocal = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-			AndroidJavaObject currActivity = actLocal.GetStatic<AndroidJavaObject>("currentActivity");
+			AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+			AndroidJavaObject currActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 			string packName = currActivity.Call<string>("getPackageName");
 			Debug.Log("Package name retrieved from Java: " + packName);
 			
 			AndroidJavaObject packManager = currActivity.Call<AndroidJavaObject>("getPackageManager");
 			// Flag 0 requests basic package info; versionName is read from it.
 			string version = packManager.Call<AndroidJavaObject> ("getPackageInfo", packName, 0).Get<string> ("versionName");
-			Debug.Log("Version name retrieved from Jave: " + version);
+			Debug.Log("Version name retrieved from Java: " + version);
 			ret = version;
 		}
 		catch(Exception e)

@@ -6,21 +6,21 @@ public abstract class Leaderboard : MonoBehaviour
     /// <summary>
     /// Negative times give a single space, used to blank unset entries.
     /// </summary>
-    public static string ConvertTimeToFormatedString(float time)
+    public static string ConvertTimeToFormattedString(float time)
     {
-        string formatedTime = " ";
+        string formattedTime = " ";
 
         if (time >= 0)
         {
-            // The last field is hundredths, not milliseconds, truncated like the others: 83.456 gives "01:23:45".
-            int milliseconds = (int)(time * 100.0f) % 100;
+            // The last field is hundredths, truncated like the others: 83.456 gives "01:23:45".
+            int hundredths = (int)(time * 100.0f) % 100;
             int seconds = (int)(time % 60);
             int minutes = (int)(time / 60);
 
-            formatedTime = minutes.ToString("00") + ":" + seconds.ToString("00") + ":" + milliseconds.ToString("00");
+            formattedTime = minutes.ToString("00") + ":" + seconds.ToString("00") + ":" + hundredths.ToString("00");
         }
             
-        return formatedTime; 
+        return formattedTime; 
     }
 
     /// <summary>
@@ -95,7 +95,7 @@ public abstract class Leaderboard : MonoBehaviour
         {
             mTotalTime = totalTime;
             if (mUiTotalTime)
-                mUiTotalTime.text = Leaderboard.ConvertTimeToFormatedString(mTotalTime);
+                mUiTotalTime.text = Leaderboard.ConvertTimeToFormattedString(mTotalTime);
         }
 
         /// <summary>
@@ -152,7 +152,7 @@ public abstract class Leaderboard : MonoBehaviour
         {
             if (mUiBestLap)
             {
-                mUiBestLap.text = Leaderboard.ConvertTimeToFormatedString(lapTime);
+                mUiBestLap.text = Leaderboard.ConvertTimeToFormattedString(lapTime);
                 EnableTweeners(mUiBestLap.gameObject);
             }
         }
@@ -161,7 +161,7 @@ public abstract class Leaderboard : MonoBehaviour
         {
             if (mUiBestTotalTime)
             {
-                mUiBestTotalTime.text = Leaderboard.ConvertTimeToFormatedString(totalTime);
+                mUiBestTotalTime.text = Leaderboard.ConvertTimeToFormattedString(totalTime);
                 EnableTweeners(mUiBestTotalTime.gameObject);
             }
         }
@@ -199,14 +199,14 @@ public abstract class Leaderboard : MonoBehaviour
         public void SetBestLap(float lapTime)
         {
             if (mUiBestLap)
-                mUiBestLap.text = Leaderboard.ConvertTimeToFormatedString(lapTime);
+                mUiBestLap.text = Leaderboard.ConvertTimeToFormattedString(lapTime);
         }
     
         public void SetTotalTime(float totalTime)
         {
     
             if (mUiTotalTime)
-                mUiTotalTime.text = Leaderboard.ConvertTimeToFormatedString(totalTime);
+                mUiTotalTime.text = Leaderboard.ConvertTimeToFormattedString(totalTime);
         }
     }
 }

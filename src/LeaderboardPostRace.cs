@@ -39,17 +39,17 @@ public class LeaderboardPostRace : Leaderboard
         {
             mRaceEntries[i].Initialize();
             // A null score blanks the row: empty rank and name, and time -1 renders as a space.
-            setRaceEntry(i, null);
+            SetRaceEntry(i, null);
         }
 
         mRankOut.Initialize();
-        setRankout(false, null);
+        SetRankOut(false, null);
     }
 
     /// <summary>
     /// The score is read only when enabled, so null is accepted when disabling.
     /// </summary>
-    void setRankout(bool bEnabled, IScore score)
+    void SetRankOut(bool bEnabled, IScore score)
     {
         mRankOut.SetEnabled(bEnabled);
 
@@ -62,7 +62,7 @@ public class LeaderboardPostRace : Leaderboard
         }
     }
 
-    void setRaceEntry(int index, IScore score)
+    void SetRaceEntry(int index, IScore score)
     {
         // Extra scores past the available rows are dropped.
         if (index >= mRaceEntries.Length)
@@ -82,7 +82,7 @@ public class LeaderboardPostRace : Leaderboard
         }
     }
 
-    void setRecordEntry(long bestLapTime, long recordBestTime)
+    void SetRecordEntry(long bestLapTime, long recordBestTime)
     {
         mRecord.SetBestLap(bestLapTime / 1000.0f);
         mRecord.SetBestTotalTime(recordBestTime / 1000.0f);
@@ -102,7 +102,7 @@ public class LeaderboardPostRace : Leaderboard
         {
             for (int i = 0; i < lsd.Scores.Length; ++i)
             {
-                setRaceEntry(i, lsd.Scores[i]);
+                SetRaceEntry(i, lsd.Scores[i]);
                 // Each row shown is kept for the menu's board of this track.
                 if (i < mRaceEntries.Length)
                 {
@@ -119,7 +119,7 @@ public class LeaderboardPostRace : Leaderboard
         {
             // Shows the player's own row separately only when ranked beyond the top 10.
             if ( lsd.PlayerScore.rank > 10 )
-                setRankout(true, lsd.PlayerScore);
+                SetRankOut(true, lsd.PlayerScore);
             mRecord.SetBestTotalTime(lsd.PlayerScore.value / 1000.0f);
         }
     }
@@ -200,7 +200,7 @@ public class LeaderboardPostRace : Leaderboard
                 currentRecordBestLapTime = bestLapTime;
             }
             // Round-trips through milliseconds, so shown records are truncated to 1 ms.
-            setRecordEntry((long)(1000.0f * currentRecordBestLapTime), (long)(1000.0f * currentRecordTotalTime));
+            SetRecordEntry((long)(1000.0f * currentRecordBestLapTime), (long)(1000.0f * currentRecordTotalTime));
         }
         // Yields once so callers can run this as a coroutine.
         yield return 1;

@@ -227,7 +227,7 @@ public class RaceHudManager : MonoBehaviour
 		{
 			// Formats as mm:ss:hh. For example, 83.456 becomes 01:23:45. There is no hour field,
 			// so minutes past 99 print as three digits.
-			int hundreds = ( int )( time * 100 ) % 100;
+			int hundredths = ( int )( time * 100 ) % 100;
 			int seconds = ( int ) ( time % 60 );
 			int minutes = ( int ) ( time / 60 );
 			
@@ -247,11 +247,11 @@ public class RaceHudManager : MonoBehaviour
 			mStringBuilder.Append( seconds );
 			
 			mStringBuilder.Append( ':' );
-			if( hundreds < 10 )
+			if( hundredths < 10 )
 			{
 				mStringBuilder.Append( '0' );
 			}
-			mStringBuilder.Append( hundreds );
+			mStringBuilder.Append( hundredths );
 			
 			mUiCurrentLapTime.text = mStringBuilder.ToString();
 		}
@@ -261,7 +261,7 @@ public class RaceHudManager : MonoBehaviour
 	{
 		if( mUiTotalTime )
 		{
-			int hundreds = ( int )( time * 100 ) % 100;
+			int hundredths = ( int )( time * 100 ) % 100;
 			int seconds = ( int ) ( time % 60 );
 			int minutes = ( int ) ( time / 60 );
 			
@@ -281,11 +281,11 @@ public class RaceHudManager : MonoBehaviour
 			mStringBuilder.Append( seconds );
 			
 			mStringBuilder.Append( ':' );
-			if( hundreds < 10 )
+			if( hundredths < 10 )
 			{
 				mStringBuilder.Append( '0' );
 			}
-			mStringBuilder.Append( hundreds );
+			mStringBuilder.Append( hundredths );
 			
 			mUiTotalTime.text = mStringBuilder.ToString();
 		}

@@ -12,8 +12,8 @@ public class ScreenResolution : MonoBehaviour
         StartCoroutine(SetResolution());
     }
 
-    //Reduce the resolution to get rid of of as much noise as possible 
-    //Altho the noise will always be present, it's a limitation from our android builds (we are using the deffered lighting rendering path with no antialiasing so that will be mandatory )
+    //Reduce the resolution to get rid of as much noise as possible 
+    //Although the noise will always be present, it's a limitation from our android builds (we are using the deferred lighting rendering path with no antialiasing so that will be mandatory )
 
     IEnumerator SetResolution()
     {

@@ -179,7 +179,7 @@ public class SocialLoginHelper : MonoBehaviour
         SignOutButtons(false);
         SignInButtons(true);
 
-        // Ehable disable when signed out
+        // Enable/disable when signed out
         for (int i = 0; i < mOnSignInEnable.Length; i++)
         {
             if (null != mOnSignInEnable[i])

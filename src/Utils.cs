@@ -38,8 +38,8 @@ public class Utils : MonoBehaviour
     {
         Debug.Log(text);
         AndroidJavaClass jClass = new AndroidJavaClass("com.evnezo.sgs.utils.UnityScriptBridge");
-        AndroidJavaObject jLocalActivity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject jCurrentActivity = jLocalActivity.GetStatic<AndroidJavaObject>("currentActivity");
+        AndroidJavaObject jUnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject jCurrentActivity = jUnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 
         jClass.CallStatic("showIncompatibleMessage", jCurrentActivity);
     }
