@@ -380,7 +380,7 @@ public abstract class PerceptionController : MonoBehaviour
         mPlaneController = GetComponent<PlaneController>();
         if (mPlaneController == null)
         {
-            Debug.LogError("Enemy Controller not found!");
+            Debug.LogError("Plane Controller not found!");
         }
 
         mAIController = GetComponent<AIController>();
