@@ -14,30 +14,30 @@ public class RunTimeSettings : MonoBehaviour
     void Start()
     {
         // Looks objects up by exact name. If an object is missing, that group is skipped.
-        GameObject g = GameObject.Find("Static");
-        if (g)
+        GameObject root = GameObject.Find("Static");
+        if (root)
         {
-            foreach (MeshRenderer mr in g.GetComponentsInChildren<MeshRenderer>())
+            foreach (MeshRenderer mr in root.GetComponentsInChildren<MeshRenderer>())
             {
                 mr.castShadows = false;
             }
         }
 
-        g = GameObject.Find("Animated");
-        if (g)
+        root = GameObject.Find("Animated");
+        if (root)
         {
-            foreach (MeshRenderer mr in g.GetComponentsInChildren<MeshRenderer>())
+            foreach (MeshRenderer mr in root.GetComponentsInChildren<MeshRenderer>())
             {
                 mr.castShadows = false;
             }
         }
 
-        g = GameObject.Find("Game");
-        if (g)
+        root = GameObject.Find("Game");
+        if (root)
         {
             // Passing true includes inactive particle systems as well. This assumes each one has a
             // Renderer.
-            foreach (ParticleSystem ps in g.GetComponentsInChildren<ParticleSystem>(true))
+            foreach (ParticleSystem ps in root.GetComponentsInChildren<ParticleSystem>(true))
             {
                 ps.GetComponent<Renderer>().castShadows = false;
                 ps.GetComponent<Renderer>().receiveShadows = false;

@@ -5,27 +5,27 @@ public class UICenterOnSelect : MonoBehaviour
 {
 	void OnSelect ()
 	{
-	    UICenterOnChild ucoc = NGUITools.FindInParents<UICenterOnChild>(gameObject);
-	    UIPanel p = NGUITools.FindInParents<UIPanel>(gameObject);
+	    UICenterOnChild centerOnChild = NGUITools.FindInParents<UICenterOnChild>(gameObject);
+	    UIPanel panel = NGUITools.FindInParents<UIPanel>(gameObject);
 		// Own centering takes priority; if it is disabled, nothing moves.
-		if (ucoc != null )
+		if (centerOnChild != null )
 		{
-			if( ucoc.enabled )
-			ucoc.CenterOn(transform);
+			if( centerOnChild.enabled )
+			centerOnChild.CenterOn(transform);
 		}
 		else
-		if (p != null && p.clipping != UIDrawCall.Clipping.None)
+		if (panel != null && panel.clipping != UIDrawCall.Clipping.None)
 		{
-	    	UIScrollView sv = p.GetComponent<UIScrollView>();
-	    	// Negating the item's panel-space position gives the offset that centers it.
-	    	Vector3 v = -p.cachedTransform.InverseTransformPoint(transform.position);
+	    	UIScrollView scrollView = panel.GetComponent<UIScrollView>();
+	    	// Negating the item's panel-space position gives the panel position that centers it.
+	    	Vector3 targetPosition = -panel.cachedTransform.InverseTransformPoint(transform.position);
 
 	    	// Axes the scroll view cannot move keep their current position; with no scroll view
 	    	// both axes centre.
-	    	if (sv != null && !sv.canMoveHorizontally) v.x = p.cachedTransform.localPosition.x;
-	    	if (sv != null && !sv.canMoveVertically) v.y = p.cachedTransform.localPosition.y;
+	    	if (scrollView != null && !scrollView.canMoveHorizontally) targetPosition.x = panel.cachedTransform.localPosition.x;
+	    	if (scrollView != null && !scrollView.canMoveVertically) targetPosition.y = panel.cachedTransform.localPosition.y;
 
-			SpringPanel.Begin(p.cachedGameObject, v, 6f);
+			SpringPanel.Begin(panel.cachedGameObject, targetPosition, 6f);
 		}
 	}
 	
