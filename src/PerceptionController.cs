@@ -59,7 +59,7 @@ public abstract class PerceptionController : MonoBehaviour
             // unchanged.
             if (eventHandler != topElement)
             {
-                Debug.LogError("Perception event handler addition and removal missmatch!" + eventHandler.Target.ToString() + " != " + topElement.Target.ToString());
+                Debug.LogError("Perception event handler addition and removal mismatch!" + eventHandler.Target.ToString() + " != " + topElement.Target.ToString());
                 Debug.Break();
                 return;
             }

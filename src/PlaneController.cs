@@ -524,7 +524,7 @@ public class PlaneController : U.MonoBehaviour
     void UpdateEffects(float pitchAngleAppliedNormalized, bool accelerationApplied)
     {
     	if(pitchAngleAppliedNormalized > 1)
-			U.Debug.LogError("Paramater PitchAngleAppliedNormalized is not normalized!");
+			U.Debug.LogError("Parameter PitchAngleAppliedNormalized is not normalized!");
 		
 		if(accelerationApplied)
 		{
@@ -598,13 +598,13 @@ public class PlaneController : U.MonoBehaviour
     void UpdateFlaps(float rollAngleAppliedNormalized, float yawAngleAppliedNormalized, float pitchAngleAppliedNormalized, bool brakesOn)
     {
     	if(rollAngleAppliedNormalized > 1)
-			U.Debug.LogError("Paramater rollAngleAppliedNormalized is not normalized!");
+			U.Debug.LogError("Parameter rollAngleAppliedNormalized is not normalized!");
 		
 		if(yawAngleAppliedNormalized > 1)
-			U.Debug.LogError("Paramater yawAngleAppliedNormalized is not normalized!");
+			U.Debug.LogError("Parameter yawAngleAppliedNormalized is not normalized!");
 		
 		if(pitchAngleAppliedNormalized > 1)
-			U.Debug.LogError("Paramater pitchAngleAppliedNormalized is not normalized!");
+			U.Debug.LogError("Parameter pitchAngleAppliedNormalized is not normalized!");
 
 	    for(int i = 0; i < mFlapControllers.Length; ++i)
 		{

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// A scheduler is a data structure that adds the behavior trees to the back of a queue. The front is used to store dynamic behavior
-/// trees that are registered with the running/alive behvaior tree list. With behavior trees though, we dont need dynamic trees.
+/// trees that are registered with the running/alive behavior tree list. With behavior trees though, we dont need dynamic trees.
 /// The back of the scheduler is a stack (first in last out). This is used as a temporary storage for the behavior tree list. This
 /// list is a queue (first in first out).
 /// </summary>

@@ -67,7 +67,7 @@ namespace Talvavan.BehaviorTree
 
 		/// <summary>
 		/// Called once when the behavior is completing execution. Must call status terminate
-		/// or any overriden class must call base.Exit().
+		/// or any overridden class must call base.Exit().
 		/// </summary>
 		public virtual void Exit()
 		{
@@ -89,14 +89,14 @@ namespace Talvavan.BehaviorTree
 
 		/// <summary>
 		/// Called after enter once every frame. This function must set the behavior status, 
-		/// in any of the overriden classes. 
+		/// in any of the overridden classes. 
 		/// </summary>
 		public virtual void Update()
 		{
 		}
 
 		/// <summary>
-		/// Called after update. Used to intergrate update in physics loop (variable rate)
+		/// Called after update. Used to integrate update in physics loop (variable rate)
 		/// </summary>
 		public virtual void FixedUpdate()
 		{

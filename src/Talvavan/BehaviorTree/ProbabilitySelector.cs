@@ -6,7 +6,7 @@ namespace Talvavan.BehaviorTree
 	/// <summary>
 	/// Executes one child behavior from a bank of behaviors. After a child has executed, the probability tree returns
 	/// the status for the child.<br/>
-	/// Ex: Behavior A has weight 3 and Behavior B has weight 7. The probability of A being executed is the following= (3 / (3+7)) = 0.3 or 30%, wherease,
+	/// Ex: Behavior A has weight 3 and Behavior B has weight 7. The probability of A being executed is the following= (3 / (3+7)) = 0.3 or 30%, whereas,
 	/// B has a probability of 70%.
 	/// </summary>
 	public class ProbabilitySelector : Composite

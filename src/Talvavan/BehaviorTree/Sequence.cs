@@ -42,7 +42,7 @@ namespace Talvavan.BehaviorTree
 
 		/// <summary>
 		/// Called once when the behavior is inserted in the behavior tree for execution.
-		/// Inserts first behavior in sequence (or last behvaior used is it was interupted) into the behavior tree 
+		/// Inserts first behavior in sequence (or last behavior used if it was interrupted) into the behavior tree 
 		/// for execution.
 		/// </summary>
 		public override void Enter()
