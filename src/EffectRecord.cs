@@ -16,7 +16,7 @@ public class EffectRecord
 	
 	[HideInInspector]
 	public Transform AttachPoint;
-	public string AttachPointName; //specify an attach point to emit effects relative at designated them. If it's empty then effect will be emitted at instatiation spot.
+	public string AttachPointName; //specify an attach point to emit effects relative at designated them. If it's empty then effect will be emitted at instantiation spot.
 	
 	public bool DetachFromPointAtEmit; //optional: detaches the effect from it's attachpoint immediately after emitting.
 	public bool IgnoreAttachPointRotationOnDetach; //optional: only works if DetachFromPointAtEmit is true. On effect emit, for models you may not want to use the object(to which the

@@ -49,7 +49,7 @@ public class LegacyActivateableEffectAdapter : IActivateableEffect
 	/// <summary>
 	/// Deactivates the particle effect.
 	/// </summary>
-	/// <param name="clear"> turns emission false and cleares the particle system</param>
+	/// <param name="clear"> turns emission false and clears the particle system</param>
 	public void Deactivate( bool clear = false )
 	{
 		// Existing particles stay alive unless clear is set.

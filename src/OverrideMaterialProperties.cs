@@ -33,7 +33,7 @@ public class OverrideMaterialProperties : MonoBehaviour
                     // changed in the inspector.
                     if (!string.IsNullOrEmpty(MaterialName))
                     {
-                        // Iterate from the end so that we can safetly remove from the list
+                        // Iterate from the end so that we can safely remove from the list
                         for (int i = mCachedMaterials.Count - 1; i >= 0; --i)
                         {
                             Material cachedMaterial = mCachedMaterials[i];

@@ -54,7 +54,7 @@ public class ShurikenActivateableEffectAdapter : IActivateableEffect
 	/// <summary>
 	/// Deactivates the particle effect.
 	/// </summary>
-	/// <param name="clear"> turns emission false and cleares the particle system</param>
+	/// <param name="clear"> turns emission false and clears the particle system</param>
 	public void Deactivate( bool clear = false )
 	{
 		if( mShurikenParticleSystem != null )

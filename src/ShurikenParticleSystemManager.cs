@@ -9,7 +9,7 @@ public class ShurikenParticleSystemManager : MonoBehaviour
 	// check particle emitters distance once in this many frames
 	private const int kCheckParticleDistanceFramesTotal = 10;
 
-	// sqrd active distnace used in optimize calculations for better performance
+	// sqrd active distance used in optimize calculations for better performance
 	private float mActiveDistanceSqrd = kActiveDistance * kActiveDistance;
 	
 	// number of particles to check every frame (limit to reduce the current frame cpu overhead)

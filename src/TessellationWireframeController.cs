@@ -16,8 +16,8 @@ public class TessellationWireframeController : MonoBehaviour
 	/// The three lists are parallel: index i in each belongs to the same material.
 	/// </summary>
 	List<Material> mWireframeMaterials = new List<Material>();
-	List<float> mTesselationHeightPerMaterial = new List<float>();
-	List<Vector2> mTesselationAmountPerMaterial = new List<Vector2>();
+	List<float> mTessellationHeightPerMaterial = new List<float>();
+	List<Vector2> mTessellationAmountPerMaterial = new List<Vector2>();
 
 	eState mCurrentWireframeState = eState.Disabled;
 	/// <summary>
@@ -71,8 +71,8 @@ public class TessellationWireframeController : MonoBehaviour
 					{
 						// Current height and tessellation are saved as the targets; tessellation
 						// animates between 1 and that saved value.
-						mTesselationHeightPerMaterial.Add(renderer.sharedMaterial.GetFloat("_Parallax"));
-						mTesselationAmountPerMaterial.Add(new Vector2(1.0f, renderer.sharedMaterial.GetFloat("_Tessellation")));
+						mTessellationHeightPerMaterial.Add(renderer.sharedMaterial.GetFloat("_Parallax"));
+						mTessellationAmountPerMaterial.Add(new Vector2(1.0f, renderer.sharedMaterial.GetFloat("_Tessellation")));
 
 						// These edit shared materials, so every renderer that uses them changes,
 						// and the changes can persist in the editor.
@@ -98,8 +98,8 @@ public class TessellationWireframeController : MonoBehaviour
 		ProcessInput();
 		UpdateWireframeMode();
 		UpdateColorToTextureMode();
-		UpdateTesselationHeight();
-		UpdateTesselationAmount();
+		UpdateTessellationHeight();
+		UpdateTessellationAmount();
 	}
 
 	void ProcessInput()
@@ -241,9 +241,9 @@ public class TessellationWireframeController : MonoBehaviour
 		
 	}
 
-	void UpdateTesselationHeight()
+	void UpdateTessellationHeight()
 	{
-		bool bTesselationHeightNotApplied = true;
+		bool bTessellationHeightNotApplied = true;
 
 		for (int i = 0; i < mWireframeMaterials.Count; i++) 
 		{
@@ -255,9 +255,9 @@ public class TessellationWireframeController : MonoBehaviour
 			bool bHeightApplied = false;
 
 			float height = mWireframeMaterials[i].GetFloat("_Parallax");
-			float targetHeightDiff = (mTesselationHeightPerMaterial[i] - 0.0f);
+			float targetHeightDiff = (mTessellationHeightPerMaterial[i] - 0.0f);
 			float minHeight = 0.0f;
-			float maxHeight = mTesselationHeightPerMaterial[i];
+			float maxHeight = mTessellationHeightPerMaterial[i];
 				
 			if(mCurrentTessellationHeightState == eState.Enabling)
 			{
@@ -278,13 +278,13 @@ public class TessellationWireframeController : MonoBehaviour
 			if(bHeightApplied)
 			{
 				mWireframeMaterials[i].SetFloat("_Parallax", height);
-				bTesselationHeightNotApplied = false;
+				bTessellationHeightNotApplied = false;
 			}
 
 		}
 
 		// Also true when there are no materials, so with none collected the state settles at once.
-		if(bTesselationHeightNotApplied)
+		if(bTessellationHeightNotApplied)
 		{
 			if(mCurrentTessellationHeightState == eState.Enabling)
 			{
@@ -298,46 +298,46 @@ public class TessellationWireframeController : MonoBehaviour
 
 	}
 
-	void UpdateTesselationAmount()
+	void UpdateTessellationAmount()
 	{
-		bool bTesselationAmountNotApplied = true;
+		bool bTessellationAmountNotApplied = true;
 		
 		for (int i = 0; i < mWireframeMaterials.Count; i++) 
 		{
 			if(mCurrentTessellationState == eState.Disabled || mCurrentTessellationState == eState.Enabled)
 				continue;
 			
-			bool bTesselationAmountApplied = false;
+			bool bTessellationAmountApplied = false;
 			
-			float tesselationAmount = mWireframeMaterials[i].GetFloat("_Tessellation");
-			float tesselationAmountRange = (mTesselationAmountPerMaterial[i].y - mTesselationAmountPerMaterial[i].x);
-			float minTesselationAmount = mTesselationAmountPerMaterial[i].x;
-			float maxTesselationAmount = mTesselationAmountPerMaterial[i].y;
+			float tessellationAmount = mWireframeMaterials[i].GetFloat("_Tessellation");
+			float tessellationAmountRange = (mTessellationAmountPerMaterial[i].y - mTessellationAmountPerMaterial[i].x);
+			float minTessellationAmount = mTessellationAmountPerMaterial[i].x;
+			float maxTessellationAmount = mTessellationAmountPerMaterial[i].y;
 			
 			if(mCurrentTessellationState == eState.Enabling)
 			{
 				// Moves between 1 and the saved value at a rate proportional to that range.
-				tesselationAmount += mTransitionSpeed * Time.unscaledDeltaTime * tesselationAmountRange;
-				tesselationAmount = Mathf.Min(tesselationAmount, maxTesselationAmount);
-				bTesselationAmountApplied = true;
+				tessellationAmount += mTransitionSpeed * Time.unscaledDeltaTime * tessellationAmountRange;
+				tessellationAmount = Mathf.Min(tessellationAmount, maxTessellationAmount);
+				bTessellationAmountApplied = true;
 			}
 			else if(mCurrentTessellationState == eState.Disabling)
 			{
-				tesselationAmount -= mTransitionSpeed * Time.unscaledDeltaTime  * tesselationAmountRange;
-				tesselationAmount = Mathf.Max(tesselationAmount, minTesselationAmount);
-				bTesselationAmountApplied = true;
+				tessellationAmount -= mTransitionSpeed * Time.unscaledDeltaTime  * tessellationAmountRange;
+				tessellationAmount = Mathf.Max(tessellationAmount, minTessellationAmount);
+				bTessellationAmountApplied = true;
 			}
 			
 			
-			if(bTesselationAmountApplied)
+			if(bTessellationAmountApplied)
 			{
-				mWireframeMaterials[i].SetFloat("_Tessellation", tesselationAmount);
-				bTesselationAmountNotApplied = false;
+				mWireframeMaterials[i].SetFloat("_Tessellation", tessellationAmount);
+				bTessellationAmountNotApplied = false;
 			}
 			
 		}
 		
-		if(bTesselationAmountNotApplied)
+		if(bTessellationAmountNotApplied)
 		{
 			if(mCurrentTessellationState == eState.Enabling)
 			{
@@ -359,8 +359,8 @@ public class TessellationWireframeController : MonoBehaviour
 		// persist; the wireframe and colour thresholds are left as they are.
 		for (int i = 0; i < mWireframeMaterials.Count; i++) 
 		{
-			mWireframeMaterials[i].SetFloat("_Parallax", mTesselationHeightPerMaterial[i]);
-			mWireframeMaterials[i].SetFloat("_Tessellation", mTesselationAmountPerMaterial[i].y);
+			mWireframeMaterials[i].SetFloat("_Parallax", mTessellationHeightPerMaterial[i]);
+			mWireframeMaterials[i].SetFloat("_Tessellation", mTessellationAmountPerMaterial[i].y);
 		}
 		
 	}
