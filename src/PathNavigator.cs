@@ -223,8 +223,8 @@ public class PathNavigator : MonoBehaviour
         Vector3 toPoint = planePosition - startPosition;
         Vector3 toPointFromEnd = planePosition - endPosition;
         
-        float dot = Vector3.Dot(toPoint.normalized, startDirection);
-        float dot2 = Vector3.Dot(toPointFromEnd.normalized, endDirection);
+        float dotFromStart = Vector3.Dot(toPoint.normalized, startDirection);
+        float dotFromEnd = Vector3.Dot(toPointFromEnd.normalized, endDirection);
         
         if(mDebug)
         {
@@ -235,9 +235,9 @@ public class PathNavigator : MonoBehaviour
             Debug.DrawLine(endPosition, endPosition + endDirection * 100, Color.red, 1);
         }
 
-        // A negative dot means the point is behind the start. A positive dot2 means it is past the
-        // end.
-        if(dot < 0 || dot2 >  0)
+        // A negative dotFromStart means the point is behind the start. A positive dotFromEnd
+        // means it is past the end.
+        if(dotFromStart < 0 || dotFromEnd >  0)
         {
             return false;
         }
