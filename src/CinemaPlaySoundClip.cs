@@ -72,16 +72,16 @@ public class CinemaPlaySoundClip : CinemaClipBase
 			}
 			else
 			{
-				string strAudioCmp = null;
+				string actorName = null;
 				if( Actor.GameObject == null )
 				{
-					strAudioCmp = "null";						
+					actorName = "null";						
 				}
 				else
 				{
-					strAudioCmp = Actor.GameObject.name;
+					actorName = Actor.GameObject.name;
 				}
-				Debug.Log("Cinema - PlaySound - Supported audio component not found on "+strAudioCmp);
+				Debug.Log("Cinema - PlaySound - Supported audio component not found on "+actorName);
 			}
 		}
 	}
